@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Any collider entering this trigger adds a segment; there is no tag filter.
+/// </summary>
+public class DetectTrigger : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider _Coll)
+    {
+        Modulos.modules.AddSegment();
+    }
+}

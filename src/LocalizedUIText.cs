@@ -1,0 +1,78 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityArabicSupport;
+
+/// <summary>
+/// UI Text version of the localized text. For Arabic it can split the text across a second
+/// component.
+/// </summary>
+public class LocalizedUIText : MonoBehaviour {
+	
+	[SerializeField]
+	public string id;
+
+    [SerializeField]
+    public LocalizedUIText secondaryText;
+
+	LocationText lt;
+	Text text;
+
+    [SerializeField]
+    Vector2 ArabicRectPos = Vector2.zero;
+
+    [Range(0.1f, 1.0f)]
+    [SerializeField]
+    float ArabicRezise = 0.75f;
+
+	private void Awake () {
+		text = GetComponent<Text>();
+
+		OnLoadLanguage();
+		LocalizationManager.onLoadLanguage += OnLoadLanguage;
+	}
+	
+	private void OnDestroy () {
+		LocalizationManager.onLoadLanguage -= OnLoadLanguage;
+
+		Release();
+	}
+	
+	void OnLoadLanguage () {
+		Release();
+
+		lt = LocalizationManager.GetText(id);
+		// A missing entry leaves the text, font and layout unchanged.
+		if(lt == null)
+            return;
+
+		text.text = lt.text;
+
+        if (LocalizationManager.Language == SystemLanguage.Arabic && secondaryText != null)
+        {
+            // The second part is read from the same id with "-2" added. It loads when that object
+            // is activated, because its Awake subscribes and loads on the first activation.
+            secondaryText.id = id + "-2";
+
+            GetComponent<RectTransform>().anchoredPosition = ArabicRectPos;
+            secondaryText.gameObject.SetActive(true);
+
+            // The scale is multiplied rather than set, so every Arabic language load shrinks it
+            // again. For example, 0.75 applied twice gives 0.5625.
+            transform.localScale *= ArabicRezise;
+        }
+
+        if (!string.IsNullOrEmpty(lt.font))
+        {
+			Font font = FontStore.GetFont(lt.font);
+			if(font != null) {
+				text.font = font;
+			}
+		}
+	}
+
+	void Release () {
+		if(lt != null && !string.IsNullOrEmpty(lt.font)) {
+			FontStore.ReleaseFont(lt.font);
+		}
+	}
+}
