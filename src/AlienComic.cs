@@ -19,7 +19,7 @@ public class AlienComic : MonoBehaviour {
             return;
         }
 
-        ImageAlien.sprite = (GM.instance.currentLevel.LevelAlien == UIMain.Alien.Cannonbolt) ? IconCannonbolt : IconShockSquatch;
+        ImageAlien.sprite = (GM.instance.currentLevel.LevelAlien == UIMain.AlienTypeLevel.Cannonbolt) ? IconCannonbolt : IconShockSquatch;
     }
 
 }

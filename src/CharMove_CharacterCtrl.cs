@@ -128,6 +128,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
     void Update()
     {
+        StartLose(true, true);
+
         if (isPhysic && isInputAvailable && inputsEnabled)
         {
             // Swipe detection
@@ -189,6 +191,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                             StopCoroutine("ForceLanding");
                             StartCoroutine(ForceLanding(rigid, transform.position, hit.point, accelLandingSpeed));
                             animCtrl.SetInteger("AnimState", 11);
+                            if (OnForceLanding != null) { OnForceLanding(); }
                         }
                     }
                     else
@@ -261,6 +264,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                     EndSlide();
                     animCtrl.SetInteger("AnimState", 20);
                     isJumping = true;
+                    if (OnJump != null) { OnJump(); }
                     // Ground checks stay off for 0.2 seconds so the contacts at take-off do not
                     // land the character again.
                     groundDetect = false;
@@ -278,6 +282,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                     StopCoroutine("GoRigidRot");
                     StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), animCtrl.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
                 }
+
+                if (isSlidingDown && OnSlide != null) { OnSlide(true); }
 
                 if (animCtrl.GetInteger("AnimState") == 0)
                 {
@@ -806,6 +812,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
     private void Landing()
     {
+        if (!inGround && OnGround != null) { OnGround(); }
+
         if (isJumping)
         {
             // After a jump the slope is measured and the rotation and run direction applied at
@@ -850,6 +858,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
         // lastTriggerEnter must carry a CharMove_Trigger with iniPosForAnim set.
         StartCoroutine(GoPosition(rigid, transform.position, lastTriggerEnter.GetComponent<CharMove_Trigger>().iniPosForAnim.position, 6));
         isBraking = false;
+        if (OnHitStand != null) { OnHitStand(); }
     }
 
     private void CrashSlide()
@@ -861,6 +870,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
         }
         animCtrl.SetInteger("AnimState", 43);
         isBraking = false;
+        if (OnHitHead != null) { OnHitHead(); }
     }
 
     private void CrashJump()
@@ -987,6 +997,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
         StartCoroutine(GoPosition(rigid, transform.position, iniPosition.position, 10));
         animCtrl.SetInteger("AnimState", 22);
+        if (OnEdgeUp != null) { OnEdgeUp(); }
     }
 
     //Acaba el deslizamiento
@@ -999,6 +1010,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
         }
 
         if (destroyer) { destroyer.enabled = false; }
+        if (OnSlide != null) { OnSlide(false); }
     }
     #endregion
 

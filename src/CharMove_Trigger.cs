@@ -40,7 +40,7 @@ public class CharMove_Trigger : MonoBehaviour {
 
 		// Renaming and retagging happen only in edit mode, while the object is selected.
 		if(Application.isPlaying) return;
-		if(triggerType == TriggerTag.None) return;
+		if(triggerType == TriggerTag.none) return;
 
 		name = "Trigger_" + triggerType.ToString();
 

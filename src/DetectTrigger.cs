@@ -7,6 +7,6 @@ public class DetectTrigger : MonoBehaviour
 {
     private void OnTriggerEnter(Collider _Coll)
     {
-        Modulos.modules.AddSegment();
+        LvlManager_SegmGenerator.modules.AddSegment();
     }
 }

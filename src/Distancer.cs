@@ -66,7 +66,7 @@ public class Distancer : MonoBehaviour
         // These handlers are never removed, so they must not outlive this object.
         GM.OnContinue += () => playerLose = false;
         GM.PlayerLose += OffAlert;
-        iconParent.sprite = GM.MyEnemy == PlaceableEnemy.dog ? ImageDog : ImageLizard;
+        iconParent.sprite = GM.MyEnemy == GM.Enemy.Dog ? ImageDog : ImageLizard;
     }
 
     float clampDistance, distance;

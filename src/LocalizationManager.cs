@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityArabicSupport;
 using System.IO;
 /// <summary>
 ///LocalizationManager.

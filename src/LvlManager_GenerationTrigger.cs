@@ -24,7 +24,7 @@ public class LvlManager_GenerationTrigger : MonoBehaviour
     {
         if(_coll.gameObject.CompareTag("Player"))
         {
-            Modulos.modules.AddSegment();
+            LvlManager_SegmGenerator.modules.AddSegment();
         }
     }
 

@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class LvlManager_SegmGenerator : MonoBehaviour 
 {
+    public static LvlManager_SegmGenerator modules;
+
     public LvlManager_Segment[] segments;
 
     private int currIndex;
@@ -16,6 +18,7 @@ public class LvlManager_SegmGenerator : MonoBehaviour
 
 	void Awake () 
     {
+        modules = this;
 	    // Every segment in the array must have a generation trigger, or this loop throws.
 	    for(int i = 0; i < segments.Length; i++)
         {
