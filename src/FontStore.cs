@@ -18,6 +18,7 @@ public class FontStore : MonoBehaviour {
 		{
 			FountCount fc = fonts[name];
 			fc.nr ++;
+			fonts[name] = fc;
 			return fc.font;
 		}
 
@@ -25,8 +26,9 @@ public class FontStore : MonoBehaviour {
 		if(result == null)
 			return null;
 		FountCount nfc = new FountCount();
-		nfc.nr = 0;
+		nfc.nr = 1;
 		nfc.font = result;
+		fonts[name] = nfc;
 
 		return result;
 	}
@@ -40,6 +42,7 @@ public class FontStore : MonoBehaviour {
 			return;
 		FountCount fc = fonts[name];
 		fc.nr --;
+		fonts[name] = fc;
 		// The asset is unloaded once the count drops below 1.
 		if(fc.nr < 1)
 		{

@@ -81,8 +81,14 @@ public class LocalizationManager
 
 		var data = default(string);
 
-		// Reads the bundled file from Resources/Language, falling back to English when this
-		// language has none.
+		// Reads the downloaded file when one was saved, else the bundled file from
+		// Resources/Language, falling back to English when this language has none.
+		if(File.Exists(webPath))
+		{
+			data = File.ReadAllText(webPath);
+		}
+		else
+		{
 		TextAsset ta = Resources.Load("Language/" + langString) as TextAsset;
 		if(ta == null)
 		{
@@ -90,6 +96,7 @@ public class LocalizationManager
 			ta = Resources.Load("Language/English") as TextAsset;
 		}
 		data = ta.text;
+		}
 
 		if(string.IsNullOrEmpty(data))
 		{

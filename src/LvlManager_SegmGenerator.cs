@@ -43,6 +43,7 @@ public class LvlManager_SegmGenerator : MonoBehaviour
 
     public void AddSegment()
     {
+        NextSegment();
     }
 
 }

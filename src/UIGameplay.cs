@@ -15,20 +15,16 @@ public class UIGameplay : MonoBehaviour
     /// </summary>
     public GameObject blackAlpha;
 
-    [SerializeField]
-    private PauseMenu pauseMenu;
+    public PauseMenu pauseMenu;
 
-    [SerializeField]
-    private ContinueScript continuePopUp;
+    public ContinueScript continuePopUp;
 
-    [SerializeField]
-    private Text countdownText;
+    public Text countdownText;
 
     /// <summary>
     /// The HUD's root; it is scaled away until StartAnim brings it in.
     /// </summary>
-    [SerializeField]
-    private GameObject hud;
+    public GameObject hud;
 
     /// <summary>
     /// Time scale that was running when the game paused, restored on resume so a slow motion in

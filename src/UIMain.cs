@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Main menu. Its screens are not part of these sources; what the levels and the other scenes use
-/// lives here: the description of each level, the handover of that list to UserInfo, starting a
-/// level, and the connection check.
+/// lives here: the description of each level, the handover of that list to UserInfo and the
+/// connection check.
 /// </summary>
 public class UIMain : MonoBehaviour
 {
@@ -56,15 +56,6 @@ public class UIMain : MonoBehaviour
     {
         // Handed over here so the level scenes can look their entry up after the menu is gone.
         UserInfo.levels = levels;
-    }
-
-    /// <summary>
-    /// Handler for a level button: marks the level as started from the menu and loads its scene.
-    /// </summary>
-    public void PlayLevel(int index)
-    {
-        UserInfo.StarsFromUI = true;
-        Loader.Load(levels[index].SceneName, true);
     }
 
     /// <summary>
