@@ -3,29 +3,26 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Acceleration, VelocityChange }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
         Vector3 pendingAcceleration;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        /// <summary>Force and Acceleration act at the next physics step, Impulse and VelocityChange at once.
+        /// <summary>Acceleration acts at the next physics step, VelocityChange at once.
         /// A kinematic body ignores forces.</summary>
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
             switch (mode)
             {
-                case ForceMode.Force: pendingAcceleration += force / mass; break;
                 case ForceMode.Acceleration: pendingAcceleration += force; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
                 case ForceMode.VelocityChange: velocity += force; break;
             }
         }

@@ -59,20 +59,6 @@ namespace UnityEngine
             get { return m_Keys.Length; }
         }
 
-        /// <summary>Adds a key and returns its index, or -1 when a key already has that time.</summary>
-        public int AddKey(float time, float value)
-        {
-            if (Array.Exists(m_Keys, key => key.time == time))
-            {
-                return -1;
-            }
-            Keyframe[] k = new Keyframe[m_Keys.Length + 1];
-            Array.Copy(m_Keys, k, m_Keys.Length);
-            k[m_Keys.Length] = new Keyframe(time, value);
-            keys = k;
-            return Array.FindIndex(m_Keys, key => key.time == time);
-        }
-
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Keys;

@@ -69,10 +69,5 @@ namespace UnityEngine
             return Clamp(t - MathF.Floor(t / length) * length, 0f, length);
         }
 
-        /// <summary>True when a and b differ by less than a small tolerance relative to their size.</summary>
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-        }
     }
 }

@@ -120,27 +120,6 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        /// <summary>Spherical interpolation along the shorter way, t clamped to 0..1.</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f)
-            {
-                return Lerp(a, b, t);
-            }
-            float theta = MathF.Acos(dot);
-            float sin = MathF.Sin(theta);
-            float wa = MathF.Sin((1f - t) * theta) / sin;
-            float wb = MathF.Sin(t * theta) / sin;
-            return new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w);
-        }
-
         /// <summary>Rotation lhs applied after rhs.</summary>
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
