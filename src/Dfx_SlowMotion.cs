@@ -103,22 +103,21 @@ public class Dfx_SlowMotion : MonoBehaviour
             fadeInValue = curveFadeIn.Evaluate(currTime / fadeTime);
             currTime += realDeltaTime;
             currTimeScale = (fadeInValue * fadeDiference) + normalTimeScale;
+            SetTimeScale(currTimeScale);
 
             if (currTime >= fadeTime)
             {
-                // Overwritten by SetTimeScale below in the same frame, so the curve's last value
-                // is what stays.
+                // The fade ends on the focus value itself, not on the curve's last sample.
                 SetTimeScale(currFocusTimeScale);
                 flagFadeIn = false;
             }
-
-            SetTimeScale(currTimeScale);
         }
         else if (flagFadeOut)
         {
             fadeOutValue = curveFadeOut.Evaluate(currTime / fadeTime);
             currTime += realDeltaTime;
             currTimeScale = (fadeOutValue * fadeDiference) + normalTimeScale;
+            SetTimeScale(currTimeScale);
 
             if (currTime >= fadeTime)
             {              
@@ -134,8 +133,6 @@ public class Dfx_SlowMotion : MonoBehaviour
                 flagFadeOut = false;
                 playing = false;
             }
-
-            SetTimeScale(currTimeScale);
         }
     }
 
@@ -224,13 +221,15 @@ public class Dfx_SlowMotion : MonoBehaviour
         if (!playing || (playing && flagFadeOut))
         {
             if (!flagFadeOut)
+            {
                 currTime = 0f;
+                // For low timeScale values is better remove physics with small values (else, bugs with animations, etc)
+                // Captured only from rest: while a fade-out runs, the steps are still scaled.
+                normalFixedDelta = Time.fixedDeltaTime;
+                normalMaxDelta = Time.maximumDeltaTime;
+            }
             else
                 currTime = fadeTime - currTime;
-
-            // For low timeScale values is better remove physics with small values (else, bugs with animations, etc)
-            normalFixedDelta = Time.fixedDeltaTime;
-            normalMaxDelta = Time.maximumDeltaTime;
 
             playing = true;
             flagFadeOut = false;
