@@ -225,6 +225,7 @@ public class EnemyDog : MonoBehaviour
 			// RespawnEnemy subtracts maxDistance again, so the dog ends up twice maxDistance
 			// behind.
 			RespawnEnemy(playerRigidbody.position - new Vector3(0, 0, maxDistance));
+			enemyPos = rigid.position;
 		}
 
 		// Clamps the gap to maxDistance while running, so the dog never falls out of range.
