@@ -29,17 +29,6 @@ public class EnemyAlienTests : GameTest
         return GM.instance;
     }
 
-    /// <summary>A finger pressed and moved up (positive) or down; it is lifted in the next frame played.</summary>
-    static void Swipe(float dy)
-    {
-        var p = new Vector3(200f, 300f, 0f);
-        Engine.SetMouse(p, true);
-        Engine.Step();
-        Engine.SetMouse(p + new Vector3(0f, dy, 0f), true);
-        Engine.Step();
-        Engine.SetMouse(p, false);
-    }
-
     /// <summary>A frame holding exactly one physics step.</summary>
     static void Fixed() { Engine.Step(0.02f); }
 
@@ -355,9 +344,9 @@ public class EnemyAlienTests : GameTest
     /// <summary>Jumps, slams down from the air and plays until the landing; returns the camera's rise then.</summary>
     static float AirSlam(GM gm, Func<bool> landed)
     {
-        Swipe(30f);
+        Swipe(30f, false);
         Engine.Run(0.2f);
-        Swipe(-30f);
+        Swipe(-30f, false);
         Assert.Equal("PlayerPower", gm.Alien.tag);
         Transform cam = gm.cameraPivot.transform;
         float y = 0f;
@@ -379,29 +368,29 @@ public class EnemyAlienTests : GameTest
         Engine.Run(0.2f);
         Assert.Equal(5f, alien.myRigid.velocity.z, 1);
 
-        Swipe(30f);
+        Swipe(30f, false);
         Fixed();
         Assert.Equal(1, jumps);
         Assert.Equal(20, AnimState(alien));
         Assert.True(alien.myRigid.velocity.y > 7f);
         Engine.Run(0.2f);
-        Swipe(-30f);
+        Swipe(-30f, false);
         Fixed();
         Assert.True(alien.myRigid.velocity.y < -20f);
         Engine.Run(0.3f);
         Assert.Equal(0, AnimState(alien));
         Assert.Equal(5f, alien.myRigid.velocity.z, 1);
-        Swipe(-30f);
+        Swipe(-30f, false);
         Fixed();
         Assert.Equal(2, downs);
         Assert.Equal(0f, alien.myRigid.velocity.y, 1);
 
         GM.PlayerLose();
-        Swipe(30f);
+        Swipe(30f, false);
         Fixed();
         GM.OnContinue();
         Assert.Equal(1, jumps);
-        Swipe(30f);
+        Swipe(30f, false);
         Fixed();
         Assert.Equal(2, jumps);
     }
@@ -426,7 +415,7 @@ public class EnemyAlienTests : GameTest
     {
         GM gm = AlienLevel(UIMain.AlienTypeLevel.Cannonbolt);
         AlienTransformation alien = gm.Alien;
-        Swipe(30f);
+        Swipe(30f, false);
         Fixed();
         Assert.NotEqual(20, AnimState(alien));
         Engine.Run(1.9f);
@@ -437,7 +426,7 @@ public class EnemyAlienTests : GameTest
         Assert.True(alien.transform.Find("BallTrail").gameObject.activeSelf);
         Assert.False(alien.transform.Find("Model").GetComponent<Renderer>().enabled);
 
-        Swipe(-30f);
+        Swipe(-30f, false);
         Fixed();
         Assert.True(alien.myRigid.velocity.z > 50f && Part(alien, "heavyDestructorDash").enabled);
         Engine.Run(0.2f);
@@ -469,13 +458,13 @@ public class EnemyAlienTests : GameTest
         GM gm = AlienLevel(UIMain.AlienTypeLevel.ShockSquatch);
         AlienTransformation alien = gm.Alien;
         ApeDestructor ape = alien.GetComponent<ApeDestructor>();
-        Swipe(-30f);
+        Swipe(-30f, false);
         Assert.Equal("PlayerPower", alien.tag);
         Assert.Equal(12, AnimState(alien));
         Fixed();
         Assert.Equal(15f, alien.myRigid.velocity.z, 1);
         Assert.True(Part(alien, "heavyDestructorDash").enabled);
-        Swipe(-30f);
+        Swipe(-30f, false);
         Engine.Run(0.5f);
         Assert.Equal("Player", alien.tag);
         Assert.Equal(5f, alien.myRigid.velocity.z, 1);

@@ -43,17 +43,6 @@ public class WorldTests : GameTest
         Assert.True(runner.transform.position.z >= z, "runner stuck at " + runner.transform.position);
     }
 
-    static void Swipe(float dy)
-    {
-        var start = new Vector3(200f, 300f, 0f);
-        Engine.SetMouse(start, true);
-        Engine.Step();
-        Engine.SetMouse(start + new Vector3(0f, dy, 0f), true);
-        Engine.Step();
-        Engine.SetMouse(start + new Vector3(0f, dy, 0f), false);
-        Engine.Step();
-    }
-
     [Fact]
     public void CameraFollowsTheRunnerAndAShakeZoneLiftsIt()
     {
