@@ -14,14 +14,15 @@ public static class Program
 
     public static void Main()
     {
-        Engine.echo = false;
         Scenes.RegisterAll();
         Application.LoadLevel(0);
         Until(() => false, 0f);
 
         // The intro movie hands over to the logo scene, where the legal terms are accepted.
         Until(() => Application.loadedLevelName == "CompanyScene", 5f);
-        Until(() => GameObject.Find("PopUpLegal") != null && GameObject.Find("PopUpLegal").transform.localScale.x >= 1f, 5f);
+        GameObject legal = GameObject.Find("PopUpLegal");
+        Until(() => !legal.activeSelf, 1f);
+        Until(() => legal.activeSelf && legal.transform.localScale.x >= 1f, 5f);
         Print("legal terms shown; accepting");
         GameObject.Find("Accept").GetComponent<Button>().onClick.Invoke();
         Until(() => Application.loadedLevelName == "MainScene", 10f);

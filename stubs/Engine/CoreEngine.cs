@@ -284,14 +284,14 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
         static bool IsSerializableClass(Type t)
         {
             return t.IsClass && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                && t != typeof(string) && !t.IsArray && (t.IsSerializable || t.IsDefined(typeof(SerializableAttribute), false));
+                && t != typeof(string) && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         /// <summary>Awake then OnEnable for every script not yet awake on an active object (below root, or everywhere).</summary>
