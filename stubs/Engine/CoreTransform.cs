@@ -47,10 +47,9 @@ namespace UnityEngine
                 return parentValue == null ? local : parentValue.localToWorldMatrix * local;
             }
         }
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
         public Vector3 TransformPoint(Vector3 point) { return localToWorldMatrix.MultiplyPoint3x4(point); }
-        public Vector3 InverseTransformPoint(Vector3 point) { return worldToLocalMatrix.MultiplyPoint3x4(point); }
+        public Vector3 InverseTransformPoint(Vector3 point) { return localToWorldMatrix.inverse.MultiplyPoint3x4(point); }
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
         {
