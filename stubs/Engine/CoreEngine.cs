@@ -413,14 +413,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var asset = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, asset, original.GetType(), typeof(Object), new Dictionary<Object, Object>(), 0);
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root;
             deferAwake++;
@@ -478,7 +471,6 @@ namespace UnityEngine
                 {
                     bool engine = t.Assembly == engineAssembly;
                     if (!engine && !IsSerialized(f)) continue;
-                    if (f.IsInitOnly && !engine) continue;
                     object value = f.GetValue(from);
                     if (!engine && value != null && !typeof(Object).IsAssignableFrom(value.GetType()) && value.GetType().IsClass
                         && !(value is string) && !(value is IList) && !IsSerializableClass(value.GetType())) continue;

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         /// <summary>The path of the last movie played, or null.</summary>
         public static string lastMovie;
-        public static FullScreenMovieControlMode lastMovieControlMode;
 
         static Handheld()
         {
@@ -25,7 +24,6 @@ namespace UnityEngine
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
         {
             lastMovie = path;
-            lastMovieControlMode = controlMode;
             return true;
         }
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 b;
         public float radius;
         public Color color;
-        public Matrix4x4 matrix;
     }
 
     /// <summary>Keeps its colour and matrix and records every draw; cleared by Engine.Reset.</summary>
@@ -43,7 +42,7 @@ namespace UnityEngine
 
         static void Record(string kind, Vector3 a, Vector3 b, float radius)
         {
-            drawings.Add(new GizmoDrawing { kind = kind, a = matrix.MultiplyPoint3x4(a), b = b, radius = radius, color = color, matrix = matrix });
+            drawings.Add(new GizmoDrawing { kind = kind, a = matrix.MultiplyPoint3x4(a), b = b, radius = radius, color = color });
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float Pow(float f, float p) { return MathF.Pow(f, p); }
         public static float Log10(float f) { return MathF.Log10(f); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
@@ -26,31 +25,8 @@ namespace UnityEngine
         /// <summary>Rounds to the nearest integer, halves to the even one.</summary>
         public static int RoundToInt(float f) { return (int)MathF.Round(f); }
 
-        public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                value = min;
-            }
-            else if (value > max)
-            {
-                value = max;
-            }
-            return value;
-        }
-
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min)
-            {
-                value = min;
-            }
-            else if (value > max)
-            {
-                value = max;
-            }
-            return value;
-        }
+        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 
         public static float Clamp01(float value)
         {
