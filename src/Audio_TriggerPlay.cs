@@ -35,9 +35,9 @@ public class Audio_TriggerPlay : MonoBehaviour
         }
     }
 
-    void OnTriggerEnter()
+    void OnTriggerEnter(Collider other)
     {
-        if(playWithTrigger)
+        if(playWithTrigger && other.tag == affectableTag)
             PlayAllClips();
     }
 

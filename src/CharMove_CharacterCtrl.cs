@@ -96,6 +96,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
     private Rigidbody       rigid;
     private Vector3         dirForward = Vector3.forward;
     private Animator        animCtrl;
+    private Coroutine       fadeInRunRoutine,
+                            animStateDelayRoutine;
 
     public CharMove_TriggerLimbs   handTrigger,
                                     footTrigger;
@@ -924,7 +926,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
     public void SetAnimState(int newValue, float delay = 0)
     {
         // Cancels an earlier delayed state change, so only the latest request is applied.
-        StopCoroutine("SetAnimStateDelay");
+        if (animStateDelayRoutine != null) StopCoroutine(animStateDelayRoutine);
 
         if (delay <= 0)
         {
@@ -932,7 +934,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
         }
         else
         {
-            StartCoroutine(SetAnimStateDelay(newValue, delay));
+            animStateDelayRoutine = StartCoroutine(SetAnimStateDelay(newValue, delay));
         }
     }
 
@@ -953,8 +955,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
         {
             requestTempStop = false;
 
-            StopCoroutine("FadeInRun");
-            StartCoroutine(FadeInRun(tempRunSpeed, runSpeed, accelTime));
+            if (fadeInRunRoutine != null) StopCoroutine(fadeInRunRoutine);
+            fadeInRunRoutine = StartCoroutine(FadeInRun(tempRunSpeed, runSpeed, accelTime));
         }
     }
 
@@ -968,8 +970,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
         // A direct speed change overrides any pending temporary stop.
         requestTempStop = false;
 
-        StopCoroutine("FadeInRun");
-        StartCoroutine(FadeInRun(currRunSpeed, newSpeed, fadeTime));
+        if (fadeInRunRoutine != null) StopCoroutine(fadeInRunRoutine);
+        fadeInRunRoutine = StartCoroutine(FadeInRun(currRunSpeed, newSpeed, fadeTime));
     }
 
     //Subir al canto de una plataforma

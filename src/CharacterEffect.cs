@@ -132,6 +132,7 @@ public class CharacterEffect : MonoBehaviour
 
     void ResetEffects()
     {
+        audioSlide.Stop();
         prcleSlide.Stop();
         prcleSlide.Clear();
     }

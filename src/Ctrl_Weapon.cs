@@ -110,8 +110,11 @@ public class Ctrl_Weapon : MonoBehaviour {
 	}
 
 	public void StopFire () {
-		fireEffect.Stop (true);
-		fireEffect.Clear (true);
+		if (fireEffect)
+		{
+			fireEffect.Stop (true);
+			fireEffect.Clear (true);
+		}
 		isFire = false;
 		
 		CancelInvoke ("Fire");

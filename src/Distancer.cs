@@ -77,8 +77,9 @@ public class Distancer : MonoBehaviour
     float outCameraTime;
     void LateUpdate()
     {
-        // Nothing updates until an enemy exists and the marker has reached its place.
-        if (EnemyDog.iADog == null || !move) return;
+        // Nothing updates until an enemy exists, has measured its distance (0 before its first
+        // Update) and the marker has reached its place.
+        if (EnemyDog.iADog == null || EnemyDog.iADog.dist == 0 || !move) return;
         myPosition = transform.position;
         distance = EnemyDog.iADog.dist;
 
@@ -206,6 +207,7 @@ public class Distancer : MonoBehaviour
     void OffAlert()
     {
         playerLose = true;
+        if (audioAlert == null) return;
         StopCoroutine("FadeVolume");
         StartCoroutine(FadeVolumeUnscale(audioAlert, audioAlert.volume, 0, 3, () => audioAlert.Stop()));
     }

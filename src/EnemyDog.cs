@@ -181,9 +181,9 @@ public class EnemyDog : MonoBehaviour
 		Vector3 myposition = playerRigidbody.position;
 		Vector3 enemyPos = rigid.position;
 
-		// Ground pitch is only updated while running on the ground; in the air the dog keeps its
-		// last heading.
-		if (DogState == EnemyState.running && isGrounded) 
+		// Ground pitch is only updated while running or slowing down on the ground; in the air the
+		// dog keeps its last heading.
+		if ((DogState == EnemyState.running || DogState == EnemyState.slowDown) && isGrounded) 
 		{
 			CalculateGroundAngle();
 			// Re-applying when grounding changes corrects the tilt right after a landing.
@@ -251,8 +251,7 @@ public class EnemyDog : MonoBehaviour
 	public void SlowDown(float StopTime)
 	{
 		DogState = EnemyState.slowDown;		
-		// Tweens the speed to zero over StopTime seconds; Update no longer drives the velocity
-		// because the state has left running.
+		// Tweens the speed to zero over StopTime seconds; Update drives the velocity with it.
 		LeanTween.value(gameObject, (val) => fixedSpeed = val , fixedSpeed, 0f, StopTime);
 	}
 

@@ -23,9 +23,11 @@ public class LocalizedUIText : MonoBehaviour {
     [Range(0.1f, 1.0f)]
     [SerializeField]
     float ArabicRezise = 0.75f;
+    Vector3 sceneScale;
 
 	private void Awake () {
 		text = GetComponent<Text>();
+		sceneScale = transform.localScale;
 
 		OnLoadLanguage();
 		LocalizationManager.onLoadLanguage += OnLoadLanguage;
@@ -56,9 +58,8 @@ public class LocalizedUIText : MonoBehaviour {
             GetComponent<RectTransform>().anchoredPosition = ArabicRectPos;
             secondaryText.gameObject.SetActive(true);
 
-            // The scale is multiplied rather than set, so every Arabic language load shrinks it
-            // again. For example, 0.75 applied twice gives 0.5625.
-            transform.localScale *= ArabicRezise;
+            // Scaled from the scene's scale, so every Arabic language load gives the same size.
+            transform.localScale = sceneScale * ArabicRezise;
         }
 
         if (!string.IsNullOrEmpty(lt.font))

@@ -9,8 +9,7 @@ public class LvlManager_SegmGenerator : MonoBehaviour
 
     public LvlManager_Segment[] segments;
 
-    private int currIndex;
-    private int nextIndex;
+    private LvlManager_Segment lastSegment;
 
     [SerializeField]
     private GameObject[] modulos;
@@ -24,6 +23,7 @@ public class LvlManager_SegmGenerator : MonoBehaviour
         {
             segments[i].generationTrigger.generator = this;
         }
+        lastSegment = segments[segments.Length - 1];
 	}
 	
     public void NextSegment()
@@ -31,14 +31,11 @@ public class LvlManager_SegmGenerator : MonoBehaviour
         // Only the first two segment prefabs are ever chosen, whatever the array length.
         int index = Random.Range(0, 2);
 
-        Transform seg = (Instantiate(segments[index].gameObject) as GameObject).transform;
+        LvlManager_Segment seg = (Instantiate(segments[index].gameObject) as GameObject).GetComponent<LvlManager_Segment>();
 
-        // The new piece is placed so its start pivot lands on the end pivot of the segment at
-        // nextIndex.
-        seg.position = segments[nextIndex].endPivot.position - segments[currIndex].startPivot.localPosition;
-        currIndex = nextIndex;
-        // nextIndex grows without bound, so calls past segments.Length throw.
-        nextIndex++;
+        // The new piece is placed so its start pivot lands on the end pivot of the last piece.
+        seg.transform.position = lastSegment.endPivot.position - seg.startPivot.localPosition;
+        lastSegment = seg;
     }
 
     public void AddSegment()

@@ -33,6 +33,12 @@ public class UIGameplay : MonoBehaviour
     private float timeScaleBeforePause = 1f;
 
     /// <summary>
+    /// True from a resume until the pause menu has hidden; a pause meanwhile would leave the game
+    /// paused with no menu.
+    /// </summary>
+    private bool menuHiding;
+
+    /// <summary>
     /// Called by GM.Awake before anything else. GM.OnDestroy clears the static events, so each
     /// level subscribes anew here.
     /// </summary>
@@ -61,7 +67,7 @@ public class UIGameplay : MonoBehaviour
     /// </summary>
     public void OnClickPause()
     {
-        if (GM.canPause && !GM.inPause && GM.Pause != null)
+        if (GM.canPause && !GM.inPause && !menuHiding && GM.Pause != null)
             GM.Pause(true);
     }
 
@@ -82,7 +88,8 @@ public class UIGameplay : MonoBehaviour
             Time.timeScale = timeScaleBeforePause;
             GM.inPause = false;
             // Hide is what clears the menu's visible flag, so it can open again on the next pause.
-            pauseMenu.Hide();
+            menuHiding = true;
+            pauseMenu.Hide(() => menuHiding = false);
         }
     }
 

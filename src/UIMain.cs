@@ -56,6 +56,8 @@ public class UIMain : MonoBehaviour
     {
         // Handed over here so the level scenes can look their entry up after the menu is gone.
         UserInfo.levels = levels;
+        // A level quit from its pause menu leaves time stopped.
+        Time.timeScale = 1f;
     }
 
     /// <summary>

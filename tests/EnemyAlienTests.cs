@@ -126,6 +126,7 @@ public class EnemyAlienTests : GameTest
         Assert.Equal(EnemyDog.EnemyState.slowDown, dog.DogState);
         Engine.Run(0.9f);
         Assert.Equal(0f, dog.fixedSpeed);
+        Assert.Equal(0f, dog.rigid.velocity.z, 2);
         Assert.True(dog.dist > 15.5f);
     }
 

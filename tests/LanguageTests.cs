@@ -139,6 +139,8 @@ public class LanguageTests : GameTest
         Assert.True(second.gameObject.activeSelf);
         Assert.Equal(("t-2", "dc"), (second.id, second.GetComponent<Text>().text));
         Assert.Equal(0.75f, main.transform.localScale.x, 4);
+        LocalizationManager.Init();
+        Assert.Equal(0.75f, main.transform.localScale.x, 4);
     }
 
     [Fact]

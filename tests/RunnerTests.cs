@@ -307,6 +307,20 @@ public class RunnerTests : GameTest
         Engine.Run(0.3f);
         Near(3, Vz(r));
         Near(0.5f, anim.speed);
+
+        // A change during a brake's recovery stops that fade; a state request drops a delayed one.
+        r.RequestTemporaryStop(1, 0.5f);
+        r.StartTemporaryStop();
+        Engine.Run(0.1f);
+        r.StartRunSpeedChange(3, 0.1f);
+        r.SetAnimState(45, 0.3f);
+        r.SetAnimState(0);
+        for (int i = 0; i < 36; i++)
+        {
+            Engine.Step();
+            Assert.Equal(0, State(r));
+        }
+        Near(3, Vz(r));
     }
 
     [Fact]
@@ -377,10 +391,10 @@ public class RunnerTests : GameTest
         Assert.False(fx.audioSlide.isPlaying || fx.prcleSlide.isPlaying);
 
         Swipe(-30);
-        Assert.True(fx.prcleSlide.isPlaying);
+        Assert.True(fx.prcleSlide.isPlaying && fx.audioSlide.isPlaying);
         fx.prcleSlide.cleared = false;
         r.ResetPlayer(r.transform.position);
-        Assert.True(!fx.prcleSlide.isPlaying && fx.prcleSlide.cleared);
+        Assert.True(!fx.prcleSlide.isPlaying && fx.prcleSlide.cleared && !fx.audioSlide.isPlaying);
 
         Until(() => r.mtCrash, 2f);
         Assert.True(Sounds("Hit") > 0 && Sounds("Thud") == 1);

@@ -317,6 +317,9 @@ public class ScreenTests : GameTest
         Engine.Run(0.3f);
         Assert.False(GM.inPause);
         Assert.Equal(1f, Time.timeScale);
+        // Refused while the menu is still hiding.
+        gm.pauseButton.GetComponent<Button>().onClick.Invoke();
+        Assert.False(GM.inPause);
         Engine.Run(0.5f);
         Assert.True(gm.LoopMusic.isPlaying);
         Assert.Equal(1f, gm.LoopMusic.volume);
@@ -331,8 +334,11 @@ public class ScreenTests : GameTest
         Assert.True(Until(() => Scene == Lvl, 1f));
         GM.instance.uiGameplay.pauseMenu.OnClickRestart();
         Assert.True(Until(() => Scene == "Level1_City", 1f));
+        Assert.True(Until(() => GM.canPause, 2f));
+        GM.instance.uiGameplay.OnClickPause();
         GM.instance.uiGameplay.pauseMenu.OnClickQuit();
         Assert.True(Until(() => Scene == "MainScene", 1f));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -452,6 +452,17 @@ public class WorldTests : GameTest
         Assert.NotNull(GameObject.Find("PlaySound_SFX_Checkpoint"));
         Engine.Run(0.1f);
         Assert.Null(GameObject.Find("PlaySound_SFX_Checkpoint"));
+
+        // A zone plays the sequence once for the runner, whose untagged limbs and chest enter too.
+        Level();
+        Audio_TriggerPlay zone = Zone<Audio_TriggerPlay>(5f, z =>
+        {
+            z.playWithTrigger = true;
+            z.affectableTag = "Player";
+            z.clips = new[] { new AudioEffect { clip = a } };
+        });
+        RunTo(6f);
+        Assert.Equal(1, zone.GetComponent<AudioSource>().oneShotCount);
     }
 
     [Fact]
@@ -499,9 +510,9 @@ public class WorldTests : GameTest
         RunTo(4f);
         LvlManager_Segment[] all = Object.FindObjectsOfType<LvlManager_Segment>();
         Assert.Equal(3, all.Length);
-        Assert.Equal(new Vector3(0f, 0f, 10f), all.Except(segs).Single().transform.position);
+        Assert.Equal(new Vector3(0f, 0f, 20f), all.Except(segs).Single().transform.position);
 
-        // Any collider entering a detect zone adds one too, at the end of the next segment.
+        // Any collider entering a detect zone adds one too, each after the last piece placed.
         Engine.Build(() =>
         {
             var detect = new GameObject("Detect");
@@ -509,11 +520,14 @@ public class WorldTests : GameTest
             detect.AddComponent<BoxCollider>().isTrigger = true;
             detect.AddComponent<DetectTrigger>();
         });
-        var ball = new GameObject("Ball").AddComponent<Rigidbody>();
-        ball.gameObject.AddComponent<SphereCollider>();
-        ball.transform.position = new Vector3(30f, 3f, 0f);
-        Engine.Run(0.8f);
-        Assert.Contains(Object.FindObjectsOfType<LvlManager_Segment>(), s => s.transform.position == new Vector3(0f, 0f, 20f));
+        foreach (float height in new[] { 3f, 6f })
+        {
+            var ball = new GameObject("Ball").AddComponent<Rigidbody>();
+            ball.gameObject.AddComponent<SphereCollider>();
+            ball.transform.position = new Vector3(30f, height, 0f);
+        }
+        Engine.Run(1.5f);
+        Assert.Equal(new[] { 0f, 10f, 20f, 30f, 40f }, Object.FindObjectsOfType<LvlManager_Segment>().Select(s => s.transform.position.z).OrderBy(z => z));
     }
 
     [Fact]
@@ -605,5 +619,12 @@ public class WorldTests : GameTest
         Assert.Same(weapon.holsterObj, weapon.weapon.parent);
         Engine.Run(0.5f);
         Assert.Empty(Object.FindObjectsOfType<Bullet>());
+
+        // A weapon without a muzzle flash fires too.
+        Scenes.Set(weapon, "fireEffect", null);
+        anim.Play("SlideDown");
+        weapon.UnsheatheWeapon();
+        Engine.Run(0.25f);
+        Assert.Single(Object.FindObjectsOfType<Bullet>());
     }
 }
