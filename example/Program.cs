@@ -11,6 +11,8 @@ public static class Program
 {
     const float Frame = 1f / 60f;
     static string scene = "";
+    static AudioSource alert;
+    static bool alerting;
 
     public static void Main()
     {
@@ -39,7 +41,7 @@ public static class Program
         GM gm = GM.instance;
         CharMove_CharacterCtrl runner = gm.playerController;
         Animator anim = runner.GetComponent<Animator>();
-        Transform dog = gm.dogEnemy.transform;
+        alert = gm.uiGameplay.hud.GetComponentInChildren<Distancer>().GetComponent<AudioSource>();
         bool started = false, lost = false;
         GM.StartGame += () => { started = true; Print("StartGame: runner at " + runner.transform.position); };
         GM.PlayerLose += () => { lost = true; Print("PlayerLose"); };
@@ -62,25 +64,30 @@ public static class Program
         float z = runner.transform.position.z;
         Until(() => false, 1f);
         Print("paused: " + GM.inPause + ", timeScale " + Time.timeScale + ", runner moved " + (runner.transform.position.z - z).ToString("0.00") + " m");
-        gm.uiGameplay.pauseMenu.OnClickContinue();
+        GameObject.Find("btnContinue").GetComponent<Button>().onClick.Invoke();
         Until(() => !GM.inPause, 5f);
         Print("resumed: timeScale " + Time.timeScale);
 
-        Until(() => runner.mtCrash, 10f);
-        Print("crash: anim state " + anim.GetInteger("AnimState") + " at " + runner.transform.position);
-        Until(() => gm.dogEnemy.DogState == EnemyDog.EnemyState.kill || gm.dogEnemy.DogState == EnemyDog.EnemyState.catchBen, 15f);
-        float gap = gm.dogEnemy.dist;
-        Until(() => runner.isDefeated, 1f);
-        Print("the dog catches the runner " + gap.ToString("0.0") + " m ahead of it; defeated " + runner.isDefeated);
-        Until(() => lost, 5f);
-        Button continueButton = gm.uiGameplay.continuePopUp.GetComponentInChildren<Button>();
-        Until(() => continueButton.enabled && continueButton.GetComponent<Image>().color.a >= 1f, 5f);
-        Print("continue popup: " + UserInfo.playerContinues + " continues; pressing Continue");
-        continueButton.onClick.Invoke();
-        Until(() => !runner.isDefeated, 10f);
-        Print("continues left " + UserInfo.playerContinues + "; respawned at " + runner.transform.position);
-        Until(() => false, 1f);
-        Print("running again at " + runner.transform.position + ", dog " + (runner.transform.position.z - dog.position.z).ToString("0.0") + " m behind");
+        // Two losses at the crash obstacle, each continued from the checkpoint.
+        for (int loss = 1; loss <= 2; loss++)
+        {
+            lost = false;
+            Until(() => runner.mtCrash, 10f);
+            Print("crash: anim state " + anim.GetInteger("AnimState") + " at " + runner.transform.position);
+            Until(() => gm.dogEnemy.DogState == EnemyDog.EnemyState.kill || gm.dogEnemy.DogState == EnemyDog.EnemyState.catchBen, 15f);
+            float gap = gm.dogEnemy.dist;
+            Until(() => runner.isDefeated, 1f);
+            Print("loss " + loss + ": the dog catches the runner " + gap.ToString("0.0") + " m ahead of it; defeated " + runner.isDefeated);
+            Until(() => lost, 5f);
+            Button continueButton = gm.uiGameplay.continuePopUp.GetComponentInChildren<Button>();
+            Until(() => continueButton.enabled && continueButton.GetComponent<Image>().color.a >= 1f, 5f);
+            Print("continue popup: " + UserInfo.playerContinues + " continues; pressing Continue");
+            continueButton.onClick.Invoke();
+            Until(() => !runner.isDefeated, 10f);
+            Print("continues left " + UserInfo.playerContinues + "; respawned at " + runner.transform.position);
+            Until(() => false, 1f);
+            Print("the runner runs on from the checkpoint: at " + runner.transform.position + ", dog " + gm.dogEnemy.dist.ToString("0.0") + " m behind");
+        }
     }
 
     /// <summary>A finger pressed, moved up (positive) or down, and lifted over four frames.</summary>
@@ -101,6 +108,8 @@ public static class Program
         for (float t = 0f; t < seconds - 1e-4f && !done(); t += Frame)
         {
             Engine.Step(Frame);
+            if (alert != null && alert.isPlaying != alerting && (alerting = alert.isPlaying))
+                Print("enemy marker alert: the dog is " + EnemyDog.iADog.dist.ToString("0.0") + " m behind");
             if (Application.loadedLevelName != scene)
                 Print("scene loaded: " + (scene = Application.loadedLevelName));
         }

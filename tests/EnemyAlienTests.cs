@@ -93,7 +93,7 @@ public class EnemyAlienTests : GameTest
     public void DogJumpsAtJumpZonesWindingUpForTheBigOnes(string tag, bool windUp)
     {
         EnemyDog dog = Level().dogEnemy;
-        Zone(tag, dog.transform.position + new Vector3(0f, 1f, 1.5f));
+        Zone(tag, dog.transform.position + new Vector3(0f, 1f, 1.5f)).layer = 8;
         for (int i = 0; i < 60 && dog.DogState != EnemyDog.EnemyState.onJump; i++)
             Engine.Step();
         if (windUp)
@@ -104,6 +104,16 @@ public class EnemyAlienTests : GameTest
         }
         Assert.Equal(21, AnimState(dog));
         Assert.True(dog.rigid.velocity.y > 5f);
+
+        // One jump per zone, though the dog's kill collider enters it too: no second crouch or push.
+        float peak = 0f;
+        for (int i = 0; i < 90; i++)
+        {
+            Engine.Step();
+            Assert.NotEqual(20, AnimState(dog));
+            peak = Math.Max(peak, dog.transform.position.y);
+        }
+        Assert.InRange(peak, 1f, 3f);
     }
 
     [Fact]
@@ -186,32 +196,12 @@ public class EnemyAlienTests : GameTest
 
     static readonly Color Near = new Color(1f, 0f, 0f), Far = new Color(0f, 1f, 0f);
 
-    /// <summary>The HUD's enemy marker: a frame image holding the icon, an alert sound, a near-to-far gradient.</summary>
+    /// <summary>The example HUD's enemy marker: its icon (in a frame image) and its alert sound.</summary>
     static void Marker(GM gm, out Image icon, out AudioSource alert)
     {
-        Image i = null;
-        AudioSource a = null;
-        Engine.Build(() =>
-        {
-            var go = new GameObject("Distancer", typeof(RectTransform));
-            go.transform.SetParent(gm.uiGameplay.hud.transform, false);
-            i = Scenes.Child(Scenes.Child(go, "Frame").AddComponent<Image>().gameObject, "Icon").AddComponent<Image>();
-            a = go.AddComponent<AudioSource>();
-            a.volume = 0f;
-            var gradient = new Gradient();
-            gradient.SetKeys(new[] { new GradientColorKey(Near, 0f), new GradientColorKey(Far, 1f) },
-                new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
-            Distancer marker = go.AddComponent<Distancer>();
-            Scenes.Set(marker, "icon", i);
-            Scenes.Set(marker, "_cam", gm.GameCamera);
-            Scenes.Set(marker, "audioAlert", a);
-            Scenes.Set(marker, "gradient", gradient);
-            Scenes.Set(marker, "ImageDog", new Sprite { name = "Dog" });
-            Scenes.Set(marker, "ImageLizard", new Sprite { name = "Lizard" });
-        });
-        icon = i;
-        alert = a;
-        Engine.Step();
+        Transform marker = gm.uiGameplay.hud.transform.Find("Distancer");
+        icon = marker.Find("Frame/Icon").GetComponent<Image>();
+        alert = marker.GetComponent<AudioSource>();
     }
 
     static Image Frame(Image icon) { return icon.transform.parent.GetComponent<Image>(); }
@@ -221,6 +211,8 @@ public class EnemyAlienTests : GameTest
     {
         GM gm = Level();
         Marker(gm, out Image icon, out AudioSource alert);
+        // Silent through the comic and the start, while the dog has measured no distance yet.
+        Assert.False(alert.isPlaying);
         Assert.Equal("Dog", Frame(icon).sprite.name);
         Assert.True(icon.enabled);
         Assert.Equal(Far, icon.color);
@@ -255,6 +247,13 @@ public class EnemyAlienTests : GameTest
         Engine.Run(3.1f);
         Assert.False(alert.isPlaying);
         Assert.Equal(0f, alert.volume, 2);
+
+        // A marker without an alert sound lets the loss handlers after it run.
+        Scenes.Set(UnityEngine.Object.FindObjectOfType<Distancer>(), "audioAlert", null);
+        int lost = 0;
+        GM.PlayerLose += () => lost++;
+        GM.PlayerLose();
+        Assert.Equal(1, lost);
     }
 
     // ---- the aliens ----

@@ -95,7 +95,6 @@ public class LanguageTests : GameTest
         Engine.Build(() =>
         {
             mesh = Add<LocalizedText>("Mesh", "hi");
-            mesh.gameObject.AddComponent<MeshRenderer>();
             mesh.maxCharacters = 6;
             ui = Add<LocalizedUIText>("UI", "hi");
             ui.gameObject.AddComponent<Text>();
@@ -131,7 +130,6 @@ public class LanguageTests : GameTest
             second.gameObject.AddComponent<Text>();
             second.gameObject.SetActive(false);
             main = Add<LocalizedUIText>("Main", "t");
-            main.gameObject.AddComponent<RectTransform>();
             main.gameObject.AddComponent<Text>();
             main.secondaryText = second;
         });
@@ -202,9 +200,7 @@ public class LanguageTests : GameTest
         Engine.Build(() =>
         {
             a = Add<LocalizedText>("A", "hi");
-            a.gameObject.AddComponent<MeshRenderer>();
             b = Add<LocalizedText>("B", "hi");
-            b.gameObject.AddComponent<MeshRenderer>();
         });
         LocalizationManager.Language = SystemLanguage.English;
         UnityEngine.Object.DestroyImmediate(a.gameObject);

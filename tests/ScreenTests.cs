@@ -29,6 +29,8 @@ public class ScreenTests : GameTest
 
     static bool On(Transform root, string child) { return root.Find(child).gameObject.activeSelf; }
 
+    static void Press(string button) { GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); }
+
     /// <summary>Registers the build list and the test level; menu set means started from the menu.</summary>
     static void Register(UIMain.Level menu = null, System.Action<GM> setup = null)
     {
@@ -57,10 +59,13 @@ public class ScreenTests : GameTest
         return gm;
     }
 
-    /// <summary>Loses and waits until the continue popup's Continue button can be pressed.</summary>
+    /// <summary>The dog catches the runner; waits until the continue popup's Continue button can be pressed.</summary>
     static Button Lose(GM gm)
     {
-        GM.PlayerLose();
+        Engine.Step(F);
+        Assert.True(Until(() => !gm.dogEnemy.passes, 2f));
+        gm.dogEnemy.rigid.position = gm.playerController.transform.position - new Vector3(0f, 0f, 1.7f);
+        Assert.True(Until(() => gm.uiGameplay.continuePopUp.gameObject.activeSelf, 5f));
         Button cont = gm.uiGameplay.continuePopUp.GetComponentInChildren<Button>();
         Assert.True(Until(() => cont.enabled && cont.GetComponent<Image>().color.a >= 1f, 3f));
         return cont;
@@ -145,7 +150,7 @@ public class ScreenTests : GameTest
             Scenes.RegisterAll();
             Application.LoadLevel("CompanyScene");
             Engine.Step(F);
-            Object.FindObjectOfType<Logos>().OnClickPrivacy();
+            Object.FindObjectOfType<Logos>().transform.Find("PopUpLegal/Privacy").GetComponent<Button>().onClick.Invoke();
             Engine.Run(0.1f);
             Assert.Equal(url, EtceteraAndroid.lastUrl);
             Assert.Null(GameObject.Find("Loader"));
@@ -240,30 +245,13 @@ public class ScreenTests : GameTest
         return alien;
     }
 
-    /// <summary>The HUD's enemy marker.</summary>
-    static RectTransform Marker(GM gm)
-    {
-        var go = new GameObject("Distancer", typeof(RectTransform));
-        Distancer marker = go.AddComponent<Distancer>();
-        GameObject frame = Scenes.Child(go, "Frame");
-        frame.AddComponent<Image>();
-        Scenes.Set(marker, "icon", Scenes.Child(frame, "Icon").AddComponent<Image>());
-        Scenes.Set(marker, "_cam", gm.cameraPivot.GetComponentInChildren<Camera>());
-        Scenes.Set(marker, "gradient", new Gradient());
-        return (RectTransform)go.transform;
-    }
-
     [Fact]
     public void LevelStartsAsTheAlienAfterTheTransformationComic()
     {
         Engine.RegisterAsset("Aliens/Cannonbolt", AlienPrefab());
-        RectTransform marker = null;
         var level = new UIMain.Level { ComicName = "ComicCity", LevelAlien = UIMain.AlienTypeLevel.Cannonbolt, StartWithAlien = true, TransformationFirst = true };
-        GM gm = Level(level, g =>
-        {
-            g.StartLevelPoint.position = new Vector3(0f, 0f, 3f);
-            marker = Marker(g);
-        });
+        GM gm = Level(level, g => g.StartLevelPoint.position = new Vector3(0f, 0f, 3f));
+        var marker = (RectTransform)gm.uiGameplay.hud.transform.Find("Distancer");
         GameObject alien = gm.Alien.gameObject;
         Assert.Equal(new Vector3(0f, 0f, 3f), alien.transform.position);
         Engine.Run(0.5f);
@@ -310,7 +298,7 @@ public class ScreenTests : GameTest
         Assert.Equal(0f, gm.LoopMusic.volume);
         Assert.False(gm.LoopMusic.isPlaying);
 
-        ui.pauseMenu.OnClickContinue();
+        Press("btnContinue");
         Engine.Run(3.2f);
         Assert.True(GM.inPause);
         Assert.Equal("1", ui.countdownText.text);
@@ -330,13 +318,13 @@ public class ScreenTests : GameTest
         Assert.True(GM.inPause);
         Engine.Run(0.5f);
         Assert.Equal(Vector3.one, GameObject.Find("btnClose").transform.localScale);
-        ui.pauseMenu.OnClickRestartThisLevel();
+        Press("btnRestart");
         Assert.True(Until(() => Scene == Lvl, 1f));
         GM.instance.uiGameplay.pauseMenu.OnClickRestart();
         Assert.True(Until(() => Scene == "Level1_City", 1f));
         Assert.True(Until(() => GM.canPause, 2f));
         GM.instance.uiGameplay.OnClickPause();
-        GM.instance.uiGameplay.pauseMenu.OnClickQuit();
+        Press("btnClose");
         Assert.True(Until(() => Scene == "MainScene", 1f));
         Assert.Equal(1f, Time.timeScale);
     }
@@ -368,11 +356,14 @@ public class ScreenTests : GameTest
         Time.timeScale = 0.2f;
         ContinueScript popUp = gm.uiGameplay.continuePopUp;
         Button cont = Lose(gm);
-        Assert.Equal("3", popUp.transform.Find("CountPanel/Count").GetComponent<Text>().text);
+        Assert.Equal("3", popUp.transform.Find("Panel/CountPanel/Count").GetComponent<Text>().text);
 
         cont.onClick.Invoke();
         Assert.True(Until(() => gm.uiGameplay.countdownText.gameObject.activeSelf, 2f));
-        Assert.False(popUp.gameObject.activeSelf);
+        Assert.False(popUp.transform.Find("Panel").gameObject.activeSelf);
+        // No pause during the countdown.
+        Engine.SetApplicationPause(true);
+        Assert.False(GM.inPause);
         Assert.Equal(2f, gm.cameraPivot.transform.position.z, 2);
         Assert.Equal(3, UserInfo.playerContinues);
         Engine.Run(3.05f);
@@ -385,7 +376,16 @@ public class ScreenTests : GameTest
         Engine.Run(0.75f);
         Assert.InRange(gm.playerController.transform.position.z, 10f, 10.5f);
 
-        popUp.OnRestart();
+        // A second loss continues the same way, and the runner runs on from the checkpoint.
+        continued = false;
+        Lose(gm).onClick.Invoke();
+        Assert.True(Until(() => continued, 6f));
+        Assert.Equal(1, UserInfo.playerContinues);
+        Engine.Run(1.5f);
+        Assert.InRange(gm.playerController.transform.position.z, 12f, 18f);
+
+        Lose(gm);
+        popUp.transform.Find("Panel/ButtonCancel").GetComponent<Button>().onClick.Invoke();
         Assert.True(Until(() => Scene == "Level1_City", 1f));
     }
 

@@ -232,6 +232,7 @@ public class WorldTests : GameTest
     {
         Level();
         Zone<Trigger_EndGame>(3f);
+        Engine.Step();
         int lost = 0;
         if (handler)
             GM.PlayerLose += () => lost++;

@@ -43,9 +43,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps its parameters and one current state (layer 0). There are no transitions: the host or the
-    /// scripts change the state with Play, which calls OnStateExit on the behaviours of the state left
-    /// and OnStateEnter on those of the state entered. A trigger stays set until it is reset.
+    /// Keeps its parameters and one current state (layer 0). The host or the scripts change the state
+    /// with Play, which calls OnStateExit on the behaviours of the state left and OnStateEnter on those
+    /// of the state entered; the only transitions are the host's integer ones (AddTransition). A
+    /// trigger stays set until it is reset.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -59,6 +60,7 @@ namespace UnityEngine
         Dictionary<int, float> floats = new Dictionary<int, float>();
         Dictionary<int, bool> triggers = new Dictionary<int, bool>();
         Dictionary<string, List<StateMachineBehaviour>> stateBehaviours = new Dictionary<string, List<StateMachineBehaviour>>();
+        List<(int parameter, int value, string state)> transitions = new List<(int, int, string)>();
         string currentState;
 
         /// <summary>A stable hash of the name (32-bit FNV-1a).</summary>
@@ -76,7 +78,14 @@ namespace UnityEngine
             }
         }
 
-        public void SetInteger(string name, int value) { integers[StringToHash(name)] = value; }
+        /// <summary>Plays the state of a transition whose integer parameter takes this value.</summary>
+        public void SetInteger(string name, int value)
+        {
+            int id = StringToHash(name);
+            integers[id] = value;
+            foreach (var t in transitions.ToArray())
+                if (t.parameter == id && t.value == value) Play(t.state);
+        }
         public int GetInteger(string name) { return integers.TryGetValue(StringToHash(name), out int value) ? value : 0; }
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(StringToHash(name), out float value) ? value : 0f; }
@@ -90,6 +99,9 @@ namespace UnityEngine
 
         /// <summary>Stand-in entry point: the name of the current state (the default state before any).</summary>
         public string currentStateName { get { return currentState ?? defaultState; } }
+
+        /// <summary>Stand-in entry point: what a controller's transition holds; the state is entered when the integer parameter is set to the value.</summary>
+        public void AddTransition(string parameter, int value, string stateName) { transitions.Add((StringToHash(parameter), value, stateName)); }
 
         /// <summary>Stand-in entry point: attaches a behaviour to the state of that name.</summary>
         public void AddStateBehaviour(string stateName, StateMachineBehaviour behaviour)

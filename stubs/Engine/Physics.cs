@@ -46,7 +46,8 @@ namespace UnityEngine
     /// non-kinematic bodies get their forces and gravity and move by their velocity; an enabled
     /// non-trigger sphere of a non-kinematic body is pushed out of enabled non-trigger boxes
     /// (OnCollisionEnter/Stay/Exit to both sides); overlapping enabled colliders where one is a
-    /// trigger and one side has a Rigidbody get OnTriggerEnter/Stay/Exit. As in Unity, a pair that
+    /// trigger and one side has a Rigidbody get OnTriggerEnter/Stay/Exit; colliders on layers set
+    /// apart with IgnoreLayerCollision never meet (raycasts still hit them). As in Unity, a pair that
     /// ends because a collider was disabled, destroyed or deactivated gets no Exit.
     /// Messages go to the collider's object and to its Rigidbody's object when that is another one.
     /// </summary>
@@ -61,6 +62,8 @@ namespace UnityEngine
 
         static HashSet<Pair> contactPairs = new HashSet<Pair>();
         static HashSet<Pair> triggerPairs = new HashSet<Pair>();
+        /// <summary>Bit j of entry i: layers i and j do not meet (the project's layer collision matrix).</summary>
+        static int[] ignoredLayers = new int[32];
 
         static Physics()
         {
@@ -69,7 +72,19 @@ namespace UnityEngine
                 gravity = DefaultGravity;
                 contactPairs.Clear();
                 triggerPairs.Clear();
+                Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
             };
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2)
+        {
+            ignoredLayers[layer1] |= 1 << layer2;
+            ignoredLayers[layer2] |= 1 << layer1;
+        }
+
+        static bool Ignored(Collider a, Collider b)
+        {
+            return (ignoredLayers[a.gameObject.layer] & (1 << b.gameObject.layer)) != 0;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -120,7 +135,7 @@ namespace UnityEngine
                 foreach (Collider o in all)
                 {
                     var box = o as BoxCollider;
-                    if (box == null || !box.enabled || box.isTrigger || box.attachedRigidbody == body) continue;
+                    if (box == null || !box.enabled || box.isTrigger || box.attachedRigidbody == body || Ignored(sphere, box)) continue;
                     ContactPoint contact;
                     if (!PushOut(sphere, box, body, out contact)) continue;
                     var pair = new Pair(sphere, box);
@@ -219,7 +234,7 @@ namespace UnityEngine
                 {
                     if (ReferenceEquals(bodies[i], bodies[j]) || (bodies[j] is not null && j < i)) continue;
                     Collider a = colliders[i], b = colliders[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
+                    if ((!a.isTrigger && !b.isTrigger) || Ignored(a, b)) continue;
                     var pair = new Pair(a, b);
                     if (Overlap(a, b) && now.Add(pair)) touches.Add(pair);
                 }

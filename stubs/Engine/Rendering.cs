@@ -66,6 +66,7 @@ namespace UnityEngine
         public float time = 5f;
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text = "";
