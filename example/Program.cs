@@ -108,8 +108,12 @@ public static class Program
         for (float t = 0f; t < seconds - 1e-4f && !done(); t += Frame)
         {
             Engine.Step(Frame);
-            if (alert != null && alert.isPlaying != alerting && (alerting = alert.isPlaying))
-                Print("enemy marker alert: the dog is " + EnemyDog.iADog.dist.ToString("0.0") + " m behind");
+            if (alert != null && alert.isPlaying != alerting)
+            {
+                alerting = alert.isPlaying;
+                if (alerting)
+                    Print("enemy marker alert: the dog is " + EnemyDog.iADog.dist.ToString("0.0") + " m behind");
+            }
             if (Application.loadedLevelName != scene)
                 Print("scene loaded: " + (scene = Application.loadedLevelName));
         }

@@ -83,7 +83,7 @@ namespace UnityEngine
         {
             int id = StringToHash(name);
             integers[id] = value;
-            foreach (var t in transitions.ToArray())
+            foreach (var t in transitions)
                 if (t.parameter == id && t.value == value) Play(t.state);
         }
         public int GetInteger(string name) { return integers.TryGetValue(StringToHash(name), out int value) ? value : 0; }
@@ -100,7 +100,10 @@ namespace UnityEngine
         /// <summary>Stand-in entry point: the name of the current state (the default state before any).</summary>
         public string currentStateName { get { return currentState ?? defaultState; } }
 
-        /// <summary>Stand-in entry point: what a controller's transition holds; the state is entered when the integer parameter is set to the value.</summary>
+        /// <summary>
+        /// Stand-in entry point: what a controller's transition holds; the state is entered when the
+        /// integer parameter is set to the value.
+        /// </summary>
         public void AddTransition(string parameter, int value, string stateName) { transitions.Add((StringToHash(parameter), value, stateName)); }
 
         /// <summary>Stand-in entry point: attaches a behaviour to the state of that name.</summary>
