@@ -21,6 +21,7 @@ public class AlienCameraFollow : MonoBehaviour {
 	Vector3 followPosition;
     bool follow = true;
 	[HideInInspector] public bool isShake;
+	Coroutine shakeRoutine;
 
 	// Use this for initialization
 	void Start ()
@@ -54,7 +55,8 @@ public class AlienCameraFollow : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.B))
         {
             isShake = true;
-            StartCoroutine(Shake(shakeDuration));
+            if (shakeRoutine != null) StopCoroutine(shakeRoutine);
+            shakeRoutine = StartCoroutine(Shake(shakeDuration));
         }     
         if (follow)
         {
@@ -72,7 +74,8 @@ public class AlienCameraFollow : MonoBehaviour {
         this.shakeDuration = shakeDuration;
         this.shakeAmplitude = shakeAmplitude;
         this.shakeCurve = shakeCurve;
-        StartCoroutine(Shake(this.shakeDuration));
+        if (shakeRoutine != null) StopCoroutine(shakeRoutine);
+        shakeRoutine = StartCoroutine(Shake(this.shakeDuration));
     }
 
     public IEnumerator Shake (float duration)
@@ -86,14 +89,14 @@ public class AlienCameraFollow : MonoBehaviour {
             if (follow)
             {                
                 transform.position =  followPosition + Vector3.up * shakeAmplitude * shakeCurve.Evaluate(t);
-				// The shake flag only clears while following; if follow is off, isShake stays true
-				// and freezes the camera.
 				if(t >= 1f) isShake = false;
             }
 			
             yield return null;
             t += step;
         }
+        // Cleared here too, for a shake that ended while follow was off.
+        isShake = false;
     }
     public void SetFollowActive(bool enabled)
     {

@@ -21,6 +21,7 @@ public class CameraFollow : MonoBehaviour
     private Vector3 followPosition;
 
     private bool isShake;
+    private Coroutine shakeRoutine;
 
     private bool follow=true;
 
@@ -38,7 +39,8 @@ public class CameraFollow : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.B))
         {
             isShake = true;
-            StartCoroutine(Shake(shakeDuration));
+            if (shakeRoutine != null) StopCoroutine(shakeRoutine);
+            shakeRoutine = StartCoroutine(Shake(shakeDuration));
         }
 
         if (target == null)
@@ -74,7 +76,9 @@ public class CameraFollow : MonoBehaviour
             this.shakeCurve = shakeCurve;
         
         isShake = true;
-        StartCoroutine(Shake(this.shakeDuration));
+        // A new shake replaces one still running, so the older cannot end it early.
+        if (shakeRoutine != null) StopCoroutine(shakeRoutine);
+        shakeRoutine = StartCoroutine(Shake(this.shakeDuration));
     }
     public void Shake(float shakeDuration, float shakeAmplitude)
     {

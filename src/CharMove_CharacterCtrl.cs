@@ -97,7 +97,9 @@ public class CharMove_CharacterCtrl : MonoBehaviour
     private Vector3         dirForward = Vector3.forward;
     private Animator        animCtrl;
     private Coroutine       fadeInRunRoutine,
-                            animStateDelayRoutine;
+                            animStateDelayRoutine,
+                            forceLandingRoutine,
+                            rigidRotRoutine;
 
     public CharMove_TriggerLimbs   handTrigger,
                                     footTrigger;
@@ -172,11 +174,12 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                         Tutorial.ActionCallback(Tutorial.Tip.Slide);
                     }
 
-                    // Uphill slopes steeper than 5 degrees block a swipe down, while the swipe is
-                    // still consumed below.
+                    // Uphill slopes steeper than 5 degrees block a swipe down; the swipe is still
+                    // consumed, so a held finger does not repeat it every frame.
                     if (groundAngle.x < -5)
                     {
                         //no slide between derrape and ramp
+                        fingerpress = false;
                         return;
                     }
                     
@@ -190,8 +193,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                         {
                             slideDown = true;
                             jump = false;
-                            StopCoroutine("ForceLanding");
-                            StartCoroutine(ForceLanding(rigid, transform.position, hit.point, accelLandingSpeed));
+                            if (forceLandingRoutine != null) StopCoroutine(forceLandingRoutine);
+                            forceLandingRoutine = StartCoroutine(ForceLanding(rigid, transform.position, hit.point, accelLandingSpeed));
                             animCtrl.SetInteger("AnimState", 11);
                             if (OnForceLanding != null) { OnForceLanding(); }
                         }
@@ -281,8 +284,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                     // The body is levelled while in the air; the slope is measured again on
                     // landing.
                     groundAngle = Vector3.zero;
-                    StopCoroutine("GoRigidRot");
-                    StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), animCtrl.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
+                    if (rigidRotRoutine != null) StopCoroutine(rigidRotRoutine);
+                    rigidRotRoutine = StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), animCtrl.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
                 }
 
                 if (isSlidingDown && OnSlide != null) { OnSlide(true); }
@@ -363,7 +366,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
                     {
                         // A real contact ends any pending accelerated fall from a swipe down in
                         // the air.
-                        StopCoroutine("ForceLanding");
+                        if (forceLandingRoutine != null) StopCoroutine(forceLandingRoutine);
                     }
 
                     Landing();
@@ -508,6 +511,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
             if (_coll.CompareTag("mtCrashObstacle"))
             {
+                mtCrashObstacle = true;
                 triggerMask |= (1 << 13);
             }
 
@@ -657,6 +661,7 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
             if (_coll.CompareTag("mtCrashObstacle"))
             {
+                mtCrashObstacle = false;
                 if (CharMove_CharacterCtrl.CheckCustomMask(13, triggerMask))
                 {
                     triggerMask ^= (1 << 13);
@@ -710,8 +715,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
     private void ApplyRigidbodyAngle()
     {
-        StopCoroutine("GoRigidRot");
-        StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), animCtrl.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
+        if (rigidRotRoutine != null) StopCoroutine(rigidRotRoutine);
+        rigidRotRoutine = StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), animCtrl.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
 
         //run dir by angle
         dirForward = Quaternion.Euler(groundAngle) * Vector3.forward;
@@ -802,8 +807,8 @@ public class CharMove_CharacterCtrl : MonoBehaviour
 
     System.Collections.IEnumerator ForceLanding(Rigidbody rigid, Vector3 from, Vector3 to, float extraSpeed)
     {
-        // Pushes down until the body is within 0.05 of the hit point or lands by contact; stopping
-        // ForceLanding by name elsewhere applies only to coroutines started by name.
+        // Pushes down until the body is within 0.05 of the hit point or lands by contact, or until
+        // its handle is stopped by a new swipe or a ground contact.
         while (rigid.position.y > to.y + 0.05f && !inGround)
         {
             rigid.AddForce(Physics.gravity.normalized * extraSpeed * Time.deltaTime, ForceMode.Acceleration);

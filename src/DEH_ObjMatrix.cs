@@ -18,6 +18,7 @@ public class DEH_ObjMatrix : MonoBehaviour {
 
 	Vector3 boxSizeOld;
 	Vector3 objAmountOld;
+	Vector3 anchorOld;
 	Vector3 helperPosOld;
 	Quaternion helperRotOld;
 
@@ -30,9 +31,9 @@ public class DEH_ObjMatrix : MonoBehaviour {
 		gameObject.name="DEH_ObjMatrix";
 		if(Application.isEditor)
 		{
-			// The grid is rebuilt only when the counts, size or transform change, so redraws stay
-			// cheap.
-			if(objAmountOld!=objAmount || boxSizeOld!=boxSize || helperPosOld!=transform.position || helperRotOld!=transform.rotation)
+			// The grid is rebuilt only when the counts, size, anchor or transform change, so redraws
+			// stay cheap.
+			if(objAmountOld!=objAmount || boxSizeOld!=boxSize || anchorOld!=anchor || helperPosOld!=transform.position || helperRotOld!=transform.rotation)
 			{
 				positions=new Vector3[(int)(objAmount.x*objAmount.y*objAmount.z)];
 				int auxCount=0;
@@ -59,6 +60,7 @@ public class DEH_ObjMatrix : MonoBehaviour {
 				trueAnchor=transform.TransformPoint((boxSize*0.5f) + Vector3.Scale(anchor,boxSize*0.5f));
 				objAmountOld=objAmount;
 				boxSizeOld=boxSize;
+				anchorOld=anchor;
 				helperPosOld=transform.position;
 				helperRotOld=transform.rotation;
 			}

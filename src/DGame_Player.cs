@@ -653,9 +653,9 @@ public class DMethodInvoke
     public void SetTrigger(GameObject target, Type classType, string methodName, System.Type parameterType)
     {
         objTarget = target;
-        // Looks up a public method with exactly this one parameter type; TMethod becomes null when
-        // none matches.
-        TMethod = classType.GetMethod(methodName, new Type[] { parameterType });
+        // Looks up a public method with exactly this one parameter type, or the parameterless one
+        // for a null type as Execute treats it; TMethod becomes null when none matches.
+        TMethod = classType.GetMethod(methodName, parameterType == null ? Type.EmptyTypes : new Type[] { parameterType });
         methodIndex = DMethodInvoke.GetMethodIndex(objTarget, TMethod);
         if (TMethod == null)
         {
@@ -697,7 +697,7 @@ public class DMethodInvoke
     public void SetObjectValueFromFinger(GameObject objFinger)
     {
         // Only components up to three levels below Component are recognised.
-        if (paramType.BaseType == typeof(Component) || paramType.BaseType.BaseType == typeof(Component) || paramType.BaseType.BaseType.BaseType == typeof(Component))
+        if (paramType?.BaseType == typeof(Component) || paramType?.BaseType?.BaseType == typeof(Component) || paramType?.BaseType?.BaseType?.BaseType == typeof(Component))
         {
             if (objFinger == null) return;
             Component tempComp = objFinger.GetComponent(paramType);
@@ -772,7 +772,7 @@ public class DMethodInvoke
         {
             curveValue = (AnimationCurve)Convert.ChangeType(value, paramType);
         }
-        else if (paramType.BaseType == typeof(Component) || paramType.BaseType.BaseType == typeof(Component) || paramType.BaseType.BaseType.BaseType == typeof(Component))
+        else if (paramType.BaseType == typeof(Component) || paramType.BaseType?.BaseType == typeof(Component) || paramType.BaseType?.BaseType?.BaseType == typeof(Component))
         {
             objectReferenceValue = Convert.ChangeType(value, paramType) as UnityEngine.Object;
         }
@@ -841,7 +841,7 @@ public class DMethodInvoke
         {
             targetMethod.Invoke(comp, new object[] { curveValue });
         }
-        else if (pParamType.BaseType == typeof(Component) || pParamType.BaseType.BaseType == typeof(Component) || pParamType.BaseType.BaseType.BaseType == typeof(Component))
+        else if (pParamType.BaseType == typeof(Component) || pParamType.BaseType?.BaseType == typeof(Component) || pParamType.BaseType?.BaseType?.BaseType == typeof(Component))
         {
             // Component arguments are only passed when a reference is set; otherwise the call is
             // skipped.

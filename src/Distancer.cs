@@ -75,6 +75,7 @@ public class Distancer : MonoBehaviour
     private float normalizeDanger, oldNormalizeDanger;
     bool playerLose, isAlert;
     float outCameraTime;
+    Coroutine fadeRoutine;
     void LateUpdate()
     {
         // Nothing updates until an enemy exists, has measured its distance (0 before its first
@@ -98,15 +99,20 @@ public class Distancer : MonoBehaviour
                     {
                         isAlert = true;
 
-                        // Stopping by name cannot stop a coroutine started with
-                        // StartCoroutine(IEnumerator), so fades may overlap.
-                        StopCoroutine("FadeVolume");
+                        // The running fade is stopped by its handle, so a fade-out cannot stop the
+                        // sound of the new alert.
+                        if (fadeRoutine != null) StopCoroutine(fadeRoutine);
                         if (!audioAlert.isPlaying)
                         {
                             audioAlert.Play();
                         }
-                        StartCoroutine(FadeVolume(audioAlert, audioAlert.volume, 1, 1));
+                        fadeRoutine = StartCoroutine(FadeVolume(audioAlert, audioAlert.volume, 1, 1));
                         GM.instance.FadeOutLevelMusic();
+                        outCameraTime = 0;
+                    }
+                    else
+                    {
+                        // Time out of range counts only while the enemy stays out.
                         outCameraTime = 0;
                     }
                 }
@@ -121,8 +127,8 @@ public class Distancer : MonoBehaviour
                         {
                             isAlert = false;
                             GM.instance.FadeInLevelMusic();
-                            StopCoroutine("FadeVolume");
-                            StartCoroutine(FadeVolume(audioAlert, audioAlert.volume, 0, 2, () => audioAlert.Stop()));
+                            if (fadeRoutine != null) StopCoroutine(fadeRoutine);
+                            fadeRoutine = StartCoroutine(FadeVolume(audioAlert, audioAlert.volume, 0, 2, () => audioAlert.Stop()));
                         }
                     }
                 }
@@ -208,7 +214,7 @@ public class Distancer : MonoBehaviour
     {
         playerLose = true;
         if (audioAlert == null) return;
-        StopCoroutine("FadeVolume");
-        StartCoroutine(FadeVolumeUnscale(audioAlert, audioAlert.volume, 0, 3, () => audioAlert.Stop()));
+        if (fadeRoutine != null) StopCoroutine(fadeRoutine);
+        fadeRoutine = StartCoroutine(FadeVolumeUnscale(audioAlert, audioAlert.volume, 0, 3, () => audioAlert.Stop()));
     }
 }

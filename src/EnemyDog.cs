@@ -42,6 +42,7 @@ public class EnemyDog : MonoBehaviour
 	public Vector3 groundAngle;
 	Vector3 oldGroundAngle;
 	Rigidbody playerRigidbody;
+	Coroutine rigidRotRoutine;
 	
 	public Rigidbody rigid;
 	SphereCollider coll;
@@ -131,10 +132,9 @@ public class EnemyDog : MonoBehaviour
 
 	void ApplyRigidbodyAngle()
 	{		
-		// Stopping by name has no effect on coroutines started with an IEnumerator, so earlier
-		// rotations may keep running.
-		StopCoroutine("GoRigidRot");
-		StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), dogAnim.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
+		// The earlier rotation is stopped by its handle, so only the latest target is lerped to.
+		if(rigidRotRoutine != null) StopCoroutine(rigidRotRoutine);
+		rigidRotRoutine = StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), dogAnim.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
 		
 		dirForward = (Quaternion.Euler(groundAngle) * Vector3.forward);
 
@@ -371,8 +371,8 @@ public class EnemyDog : MonoBehaviour
 			DogState = EnemyState.onJump;
 			dogAnim.SetInteger("AnimState",21);
 			groundAngle = Vector3.zero;
-			StopCoroutine("GoRigidRot");
-			StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), dogAnim.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
+			if(rigidRotRoutine != null) StopCoroutine(rigidRotRoutine);
+			rigidRotRoutine = StartCoroutine(GoRigidRot(rigid, rigid.rotation, Quaternion.Euler(groundAngle), dogAnim.GetFloat("Run_GroundAngleX"), groundAngle.x, 0.1f));
 			switch (_coll.tag)
 			{
 			case "mtLowJump": 				

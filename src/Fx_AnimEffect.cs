@@ -17,12 +17,16 @@ public class Fx_AnimEffect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Subscribed in Start and never removed, so the handler stays registered after this object is
-	/// destroyed.
+	/// Subscribed in Start and removed in OnDestroy, so a destroyed effect gets no continue.
 	/// </summary>
 	void Start () 
 	{
 		GM.OnContinue += ResetEffect;
+	}
+
+	void OnDestroy()
+	{
+		GM.OnContinue -= ResetEffect;
 	}
 	void Update () 
 	{

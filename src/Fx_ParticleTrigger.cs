@@ -12,6 +12,11 @@ public class Fx_ParticleTrigger : MonoBehaviour
 	{
 		GM.OnContinue += ResetParticles;
 	}
+
+	void OnDestroy()
+	{
+		GM.OnContinue -= ResetParticles;
+	}
 	void Update () {
 	
 	}

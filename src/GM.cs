@@ -415,13 +415,13 @@ public class GM : MonoBehaviour {
         if(enabled) {
             if(AlienTransformation.Transformed) {
                 if(alienLoopMusic != null) {
-                    StartCoroutine(FadeVolume(alienLoopMusic, alienLoopMusic.volume, 0, 1, delegate {
+                    musicFade = StartCoroutine(FadeVolume(alienLoopMusic, alienLoopMusic.volume, 0, 1, delegate {
                         alienLoopMusic.Pause();
                     }));
                 }
             } else {
                 if(LoopMusic != null) {
-                    StartCoroutine(FadeVolume(LoopMusic, LoopMusic.volume, 0, 1, delegate {
+                    musicFade = StartCoroutine(FadeVolume(LoopMusic, LoopMusic.volume, 0, 1, delegate {
                         LoopMusic.Pause();
                     }));
                 }
@@ -433,6 +433,7 @@ public class GM : MonoBehaviour {
 
     float iniMusicVolume = 1.0f;
     float iniAlienMusicVolume = 1.0f;
+    Coroutine musicFade;
 
     /// <summary>
     /// Crossfades in 0.4 s: the alien loop goes to silent without stopping, and the level loop
@@ -450,15 +451,19 @@ public class GM : MonoBehaviour {
     }
 
     public void FadeInLevelMusic() {
+        // A fade-out still running would lower the music again, or pause it when it ends.
+        if(musicFade != null) {
+            StopCoroutine(musicFade);
+        }
         if(AlienTransformation.Transformed) {
             if(alienLoopMusic != null) {
                 alienLoopMusic.Play();
-                StartCoroutine(FadeVolume(alienLoopMusic, alienLoopMusic.volume, iniAlienMusicVolume, 0.4f));
+                musicFade = StartCoroutine(FadeVolume(alienLoopMusic, alienLoopMusic.volume, iniAlienMusicVolume, 0.4f));
             }
         } else {
             if(LoopMusic != null) {
                 LoopMusic.Play();
-                StartCoroutine(FadeVolume(LoopMusic, LoopMusic.volume, iniMusicVolume, 0.4f));
+                musicFade = StartCoroutine(FadeVolume(LoopMusic, LoopMusic.volume, iniMusicVolume, 0.4f));
             }
         }
     }
@@ -466,11 +471,11 @@ public class GM : MonoBehaviour {
     public void FadeOutLevelMusic() {
         if(AlienTransformation.Transformed) {
             if(alienLoopMusic != null) {
-                StartCoroutine(FadeVolume(alienLoopMusic, alienLoopMusic.volume, 0, 1f));
+                musicFade = StartCoroutine(FadeVolume(alienLoopMusic, alienLoopMusic.volume, 0, 1f));
             }
         } else {
             if(LoopMusic != null) {
-                StartCoroutine(FadeVolume(LoopMusic, LoopMusic.volume, 0, 1f));
+                musicFade = StartCoroutine(FadeVolume(LoopMusic, LoopMusic.volume, 0, 1f));
             }
         }
     }
@@ -510,7 +515,8 @@ public class GM : MonoBehaviour {
     /// </summary>
     void OnApplicationPause(bool pauseStatus) {
         if(Pause != null) {
-            if(canPause) {
+            // Only going to the background pauses; coming back leaves the pause menu to resume.
+            if(canPause && pauseStatus) {
                 Pause(true);
             }
         }

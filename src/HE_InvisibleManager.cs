@@ -60,10 +60,10 @@ public class HE_InvisibleManager : MonoBehaviour {
 		for (int i = 0; i < rendererArray.Length; i++) 
 		{
 			// Renderers on any layer in the mask are hidden, and every other renderer is switched
-			// back on.
+			// back on, but for invisible colliders set hidden.
 			if((invisibleLayer.value & (1 << rendererArray[i].gameObject.layer)) != 0)
 				rendererArray[i].enabled = false;
-			else
+			else if(setInvisibleColliders || rendererArray[i].GetComponent<HE_InvisibleCollider>() == null)
 				rendererArray[i].enabled = true;
 		}
 	}

@@ -67,6 +67,9 @@ public class HE_ObjectUpdater : MonoBehaviour {
 			GameObject currentObject = null;
 			for (int i = 0; i < targetObjects.Count; i++) 
 			{
+				// Objects already replaced by an earlier press are skipped.
+				if(targetObjects[i] == null)
+					continue;
 				currentObject = (GameObject)Instantiate(prefab);
 				
 				// The new instance always ends up carrying the replaced object's ID, even when the

@@ -50,6 +50,10 @@ public class ItemBlock_Explosion : MonoBehaviour {
         GM.OnContinue += ResetDycObject;
     }
 
+    private void OnDestroy() {
+        GM.OnContinue -= ResetDycObject;
+    }
+
     private void OnDrawGizmos() {
         Gizmos.color = new Color(0f, 1f, 0.8f, 0.5f);
         Gizmos.DrawSphere(transform.TransformPoint(appearPosition), 0.15f);

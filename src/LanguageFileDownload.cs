@@ -37,8 +37,8 @@ public class LanguageFileDownload : MonoBehaviour {
 			Directory.CreateDirectory(path);
 		}
 
-		//save to file.
-		File.WriteAllText(path + "/" + LocalizationManager.LanguageString + ".xml", data);
+		//save to file, under the language it was fetched for.
+		File.WriteAllText(path + "/" + loadLanguage.ToString() + ".xml", data);
 		// The file is saved as persistentDataPath/Language/<language>.xml before complete runs.
 		if (complete != null)
 		{

@@ -69,6 +69,8 @@ public class LocalizationManager
 
 	public static void ResetDefault()
 	{
+		// The saved choice is dropped too, so the next Init starts from the device language.
+		PlayerPrefs.DeleteKey("SL");
 		lang = Application.systemLanguage;
 		langString = lang.ToString();
 		LoadLanguage();

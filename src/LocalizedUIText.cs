@@ -24,10 +24,12 @@ public class LocalizedUIText : MonoBehaviour {
     [SerializeField]
     float ArabicRezise = 0.75f;
     Vector3 sceneScale;
+    Vector2 scenePosition;
 
 	private void Awake () {
 		text = GetComponent<Text>();
 		sceneScale = transform.localScale;
+		scenePosition = GetComponent<RectTransform>().anchoredPosition;
 
 		OnLoadLanguage();
 		LocalizationManager.onLoadLanguage += OnLoadLanguage;
@@ -60,6 +62,13 @@ public class LocalizedUIText : MonoBehaviour {
 
             // Scaled from the scene's scale, so every Arabic language load gives the same size.
             transform.localScale = sceneScale * ArabicRezise;
+        }
+        else if (secondaryText != null)
+        {
+            // Any other language takes back the scene's layout and hides the second part.
+            GetComponent<RectTransform>().anchoredPosition = scenePosition;
+            secondaryText.gameObject.SetActive(false);
+            transform.localScale = sceneScale;
         }
 
         if (!string.IsNullOrEmpty(lt.font))

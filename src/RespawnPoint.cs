@@ -19,10 +19,14 @@ public class RespawnPoint : MonoBehaviour
     {
         // Every checkpoint resets it in Start, so it is the origin until the first touch.
         respawnPoint = Vector3.zero;
-        // Subscribed and never unsubscribed, so a destroyed checkpoint can still receive the
-        // event.
+        // Unsubscribed in OnDestroy, so a destroyed checkpoint gets no continue.
         GM.OnContinue += ResetEffect;
 	}
+
+    void OnDestroy()
+    {
+        GM.OnContinue -= ResetEffect;
+    }
 	
 
 	void Update () 

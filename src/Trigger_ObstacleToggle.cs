@@ -27,6 +27,7 @@ public class Trigger_ObstacleToggle : MonoBehaviour
 	public float animTimePercent = 0.15f;
 	
 	private bool play;
+	private Coroutine moveRoutine;
 	
 	void Start()
 	{
@@ -85,11 +86,10 @@ public class Trigger_ObstacleToggle : MonoBehaviour
 			if(!toggle)
 				oPos = new Vector3(animObjct.position.x, transform.position.y + heightJump, animObjct.position.z);
 		}
-		// StopCoroutine by name has no effect on a coroutine started from an IEnumerator, so an
-		// earlier move can still be running alongside this one.
-		this.StopCoroutine("GoPosition");
+		// An earlier move still running is stopped by its handle, so only this one moves the object.
+		if(moveRoutine != null) this.StopCoroutine(moveRoutine);
 		// Move time is a fraction of the period, e.g. 1s period at 0.15 gives 0.15s.
-		this.StartCoroutine(GoPosition(animObjct, animObjct.position, oPos, periodTime * animTimePercent));
+		moveRoutine = this.StartCoroutine(GoPosition(animObjct, animObjct.position, oPos, periodTime * animTimePercent));
 		
 	}
 	

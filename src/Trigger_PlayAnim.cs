@@ -21,9 +21,13 @@ public class Trigger_PlayAnim : MonoBehaviour
 	void Start()
 	{
 		iniLocalPos = targetAnim.transform.localPosition;
-		// Registered on every Start and never removed, so the handler outlives this object unless
-		// GM clears the event.
+		// Registered on every Start and removed in OnDestroy.
 		GM.OnContinue += ResetDycObject;
+	}
+
+	void OnDestroy()
+	{
+		GM.OnContinue -= ResetDycObject;
 	}
 	
 	void OnTriggerEnter(Collider _coll)
@@ -81,7 +85,7 @@ public class Trigger_PlayAnim : MonoBehaviour
 	public void ResetDycObject()
 	{
 		play = false;
-		targetAnim.ResetTrigger("Play");
+		targetAnim.ResetTrigger(setTriggerAnim);
 		targetAnim.ResetTrigger("Stop");
 		targetAnim.Play("Resting");
 		targetAnim.transform.localPosition = iniLocalPos;

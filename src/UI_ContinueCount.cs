@@ -28,13 +28,13 @@ public class UI_ContinueCount : MonoBehaviour
         // At zero the text keeps its last value, since the panel is scaled away.
         if (UserInfo.playerContinues > 0)
 			continueCount.text = UserInfo.playerContinues.ToString();
-		// Sound and particles fire only when the count rises; a drop is not recorded in
-		// oldContinues, so a later rise back is celebrated again.
+		// Sound and particles fire only when the count rises; every count, a drop too, is
+		// recorded in oldContinues, so a later rise back is celebrated again.
 		if(oldContinues < UserInfo.playerContinues){
 			PlaySound.Play(GM.instance.fxUIAudioGroup, "SFX_Get_Continue", 1);
 			if(prcleGetContinue)
 				prcleGetContinue.Play();
-			oldContinues = UserInfo.playerContinues;
 		}
+		oldContinues = UserInfo.playerContinues;
 	}
 }

@@ -232,6 +232,12 @@ public class EnemyAlienTests : GameTest
         Engine.Run(0.7f);
         Assert.Equal(1f, gm.LoopMusic.volume, 2);
         Assert.True(alert.volume < 0.9f);
+
+        // Back in range during the fade-out: the old fade neither lowers nor stops the new alert.
+        DogAt(gm, 3f);
+        Engine.Run(2.2f);
+        Assert.True(alert.isPlaying);
+        Assert.Equal(1f, alert.volume, 2);
     }
 
     [Fact]

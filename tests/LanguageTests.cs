@@ -54,6 +54,8 @@ public class LanguageTests : GameTest
 
         LocalizationManager.ResetDefault();
         Assert.Equal("Bonjour", Text("hi"));
+        LocalizationManager.Init();
+        Assert.Equal("French", LocalizationManager.LanguageString);
         LocalizationManager.NewLanguage(SystemLanguage.English);
         Assert.Equal("Hello World", Text("hi"));
     }
@@ -131,6 +133,7 @@ public class LanguageTests : GameTest
             second.gameObject.SetActive(false);
             main = Add<LocalizedUIText>("Main", "t");
             main.gameObject.AddComponent<Text>();
+            main.GetComponent<RectTransform>().anchoredPosition = new Vector2(5, 5);
             main.secondaryText = second;
         });
         Assert.Equal("ba", main.GetComponent<Text>().text);
@@ -139,6 +142,21 @@ public class LanguageTests : GameTest
         Assert.Equal(0.75f, main.transform.localScale.x, 4);
         LocalizationManager.Init();
         Assert.Equal(0.75f, main.transform.localScale.x, 4);
+
+        // Another language takes back the scene's layout and hides the second line.
+        Table("English", "<s id=\"t\">ab</s>");
+        LocalizationManager.NewLanguage(SystemLanguage.English);
+        Assert.Equal((1f, new Vector2(5, 5), false), (main.transform.localScale.x, main.GetComponent<RectTransform>().anchoredPosition, second.gameObject.activeSelf));
+    }
+
+    /// <summary>The player picks French in its first Update, after a download's Start has asked for its file.</summary>
+    class FrenchPicker : MonoBehaviour
+    {
+        void Update()
+        {
+            LocalizationManager.Language = SystemLanguage.French;
+            Destroy(this);
+        }
     }
 
     [Fact]
@@ -160,6 +178,13 @@ public class LanguageTests : GameTest
             Assert.Equal("Hello World", Text("hi"));
 
             File.WriteAllText(Path.Combine(served, "English"), "<s id=\"hi\">Downloaded</s>");
+            // French picked while the English file is fetched: the file is not saved as French.
+            Table("French", "<s id=\"hi\">Bonjour</s>");
+            LocalizationManager.Language = SystemLanguage.English;
+            new GameObject("Menu").AddComponent<FrenchPicker>();
+            Engine.Run(0.1f);
+            Assert.Equal("Bonjour", Text("hi"));
+            Assert.False(File.Exists(Path.Combine(temp, "data", "Language", "French.xml")));
             LocalizationManager.ResetDefault();
             Engine.Run(0.1f);
             Assert.True(File.Exists(saved));

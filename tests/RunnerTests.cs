@@ -138,10 +138,16 @@ public class RunnerTests : GameTest
         Assert.Equal(ramp, r.isSlidingRamp);
         Near(Quaternion.Euler(angle, 0, 0) * Vector3.forward * 5 * (1 + angle / 40), r.GetComponent<Rigidbody>().velocity);
 
-        // Uphill steeper than 5 degrees blocks the slide.
-        Swipe(-30);
+        // Uphill steeper than 5 degrees blocks the slide; the finger held on does not stop the run.
+        var finger = new Vector3(200, 300, 0);
+        Engine.SetMouse(finger, true);
+        Engine.Step();
+        Engine.SetMouse(finger + Vector3.down * 30, true);
+        Engine.Step();
+        r.StartRunSpeedChange(2.5f, 0);
         Engine.Run(0.3f);
         Assert.Equal(angle > -5, r.isSlidingDown);
+        Near(Quaternion.Euler(angle, 0, 0) * Vector3.forward * 2.5f * (1 + angle / 40), r.GetComponent<Rigidbody>().velocity);
     }
 
     [Theory]

@@ -71,6 +71,15 @@ public class ToolTests : GameTest
         Assert.True(rend.enabled);
         zone.Execute((DTriggerInvoker.TrigGroup)3);
         Assert.Contains("Log: Overflow", Engine.logs);
+
+        // Entries that take their value from the visitor: no parameter, a text, an interface.
+        int played = audio.playCount;
+        zone.EnterGroup.Clear();
+        zone.EnterGroup.Add(new DMethodInvoke { objTarget = rocks, TMethod = typeof(AudioSource).GetMethod("Play", Type.EmptyTypes), searchInFinger = true });
+        zone.EnterGroup.Add(new DMethodInvoke { objTarget = rocks, TMethod = typeof(MonoBehaviour).GetMethod("CancelInvoke", new[] { typeof(string) }), searchInFinger = true });
+        zone.EnterGroup.Add(new DMethodInvoke { objTarget = rocks, TMethod = typeof(MonoBehaviour).GetMethod("StopCoroutine", new[] { typeof(System.Collections.IEnumerator) }) });
+        zone.Execute(DTriggerInvoker.TrigGroup.Enter, player);
+        Assert.Equal(played + 1, audio.playCount);
     }
 
     [Theory]
@@ -247,6 +256,12 @@ public class ToolTests : GameTest
         anim.Stop();
         GM.OnContinue();
         Assert.False(anim.isPlaying || animator.IsTriggerSet("Play") || animator.IsTriggerSet("Stop"));
+
+        // A destroyed effect gets no more continues.
+        anim.Play();
+        UnityEngine.Object.Destroy(anim.gameObject);
+        Engine.Step();
+        Assert.Null(GM.OnContinue);
         GM.OnContinue = null;
     }
 
@@ -282,6 +297,13 @@ public class ToolTests : GameTest
         Engine.DrawGizmos(false);
         Assert.Equal(2, Gizmos.drawings.Count(d => d.kind == "Sphere"));
         Near(new Vector3(11, 1, 1), Gizmos.drawings.Single(d => d.kind == "WireCube").a);
+
+        // A new anchor alone moves the next batch's parent.
+        grid.anchor = Vector3.one;
+        grid.parentName = "Moved";
+        grid.instantiate = true;
+        Engine.DrawGizmos(true);
+        Near(new Vector3(12, 2, 2), GameObject.Find("Moved").transform.position);
     }
 
     [Fact]
@@ -352,6 +374,11 @@ public class ToolTests : GameTest
         Assert.Same(street, lampA.transform.parent);
         Near(new Vector3(1, 2, 3), lampA.transform.position);
         Assert.Equal(3, lampA.GetComponent<ObjectID>().objectID);
+
+        // A second press, as the class note advises, skips the objects already replaced.
+        updater.replaceObjectsWithPrefab = true;
+        Engine.DrawGizmos(true);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ObjectID>().Count(o => o.objectID == 3));
     }
 
     [Fact]

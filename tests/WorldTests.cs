@@ -119,6 +119,17 @@ public class WorldTests : GameTest
         Assert.InRange(cam.transform.position.y - y, 0.8f, 1f);
         Engine.Run(0.5f);
         Assert.Equal(y, cam.transform.position.y, 2);
+
+        // A shake that ends while following is off leaves the camera free to follow again.
+        Engine.SetKey(KeyCode.B, true);
+        Engine.Step();
+        Engine.SetKey(KeyCode.B, false);
+        cam.SetFollowActive(false);
+        Engine.Run(0.5f);
+        cam.SetFollowActive(true);
+        target.position = new Vector3(0f, 0f, 20f);
+        Engine.Run(1f);
+        Assert.InRange(cam.transform.position.z, 13.5f, 14f);
         GM.ChangePlayer();
         Engine.Step();
         Assert.True(cam == null);
