@@ -28,7 +28,7 @@ public class CharacterEffect : MonoBehaviour
     {
         // One landing particle instance is made and parented to the character, then replayed on
         // every landing instead of spawning a new one.
-        part = ((GameObject)Instantiate(prclePrefabLanding)).GetComponent<ParticleSystem>();
+        part = Instantiate(prclePrefabLanding).GetComponent<ParticleSystem>();
 
         part.transform.parent = transform;
         part.transform.localPosition = Vector3.zero;

@@ -178,7 +178,7 @@ public class DFollowCtrlPath : MonoBehaviour
             {
                 // In the editor the start position is clamped to the node count and previewed on
                 // the follower every gizmo redraw.
-                initialPathPos = Mathf.Clamp(initialPathPos, 0, (float)pathObj.node.Length);
+                initialPathPos = Mathf.Clamp(initialPathPos, 0, pathObj.node.Length);
                 GoToNodeInstant(initialPathPos);
                 if (rotationFollow) FollowRotation(initialPathPos);
             }
@@ -292,13 +292,13 @@ public class DFollowCtrlPath : MonoBehaviour
     /// <param name="targetPathPos">Node Index + what ever between the next node</param>
     public void GoToNodeInstant(float targetPathPos)
     {
-        pathPos = Mathf.Clamp(targetPathPos, 0, (float)pathObj.node.Length);
+        pathPos = Mathf.Clamp(targetPathPos, 0, pathObj.node.Length);
         // Called once to find the segment for the clamped position, so accLerp can be measured
         // from its start.
         PrepareForBegin();
         // Fraction inside the current accuracy segment: pathPos 2.375 with pathResol 4 gives
         // (2.375 - 9/4) * 4 = 0.5.
-        accLerp = Mathf.Clamp((pathPos - ((float)movAcIx / (float)pathObj.pathResol)) * pathObj.pathResol, 0, 1);
+        accLerp = Mathf.Clamp((pathPos - ((float)movAcIx / pathObj.pathResol)) * pathObj.pathResol, 0, 1);
         // Called again so movTime is rebuilt from the new accLerp; the first call used the
         // previous accLerp.
         PrepareForBegin();
@@ -412,7 +412,7 @@ public class DFollowCtrlPath : MonoBehaviour
 
         // Path position is node index plus fraction: with pathResol 4, acc node 9 and accLerp 0.5
         // gives 9/4 + 0.5/4 = 2.375, i.e. between nodes 2 and 3.
-        pathPos = ((float)movAcIx / (float)pathObj.pathResol) + (accLerp / (float)pathObj.pathResol);
+        pathPos = ((float)movAcIx / pathObj.pathResol) + (accLerp / pathObj.pathResol);
 
         currPosition = Vector3.Lerp(pathObj.nodeAccuracy[movAcIx], pathObj.nodeAccuracy[movAcIxNext], accLerp);
     }
@@ -487,11 +487,11 @@ public class DFollowCtrlPath : MonoBehaviour
             Quaternion quat;
             if (tempNodeIndex + 1 < pathObj.rotaNode.Length)
             {
-                quat = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[tempNodeIndex + 1]), Mathf.Repeat((float)nodeIndex, 1));
+                quat = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[tempNodeIndex + 1]), Mathf.Repeat(nodeIndex, 1));
             }
             else
             {
-                quat = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[0]), Mathf.Repeat((float)nodeIndex, 1));
+                quat = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[0]), Mathf.Repeat(nodeIndex, 1));
             }
             currRotation = quat;
             followerObj.rotation = currRotation;
@@ -707,7 +707,7 @@ public class DMethodInvoke
                 return;
             }
             // Stores the component found on the given object as the argument.
-            objectReferenceValue = Convert.ChangeType(tempComp, tempComp.GetType()) as UnityEngine.Object;
+            objectReferenceValue = tempComp;
         }
     }
 
@@ -774,7 +774,7 @@ public class DMethodInvoke
         }
         else if (paramType.BaseType == typeof(Component) || paramType.BaseType?.BaseType == typeof(Component) || paramType.BaseType?.BaseType?.BaseType == typeof(Component))
         {
-            objectReferenceValue = Convert.ChangeType(value, paramType) as UnityEngine.Object;
+            objectReferenceValue = value as UnityEngine.Object;
         }
     }
 

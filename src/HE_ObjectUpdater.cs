@@ -70,7 +70,7 @@ public class HE_ObjectUpdater : MonoBehaviour {
 				// Objects already replaced by an earlier press are skipped.
 				if(targetObjects[i] == null)
 					continue;
-				currentObject = (GameObject)Instantiate(prefab);
+				currentObject = Instantiate(prefab);
 				
 				// The new instance always ends up carrying the replaced object's ID, even when the
 				// prefab has no ObjectID, so the group can be found and replaced again.

@@ -31,7 +31,7 @@ public class LvlManager_SegmGenerator : MonoBehaviour
         // Only the first two segment prefabs are ever chosen, whatever the array length.
         int index = Random.Range(0, 2);
 
-        LvlManager_Segment seg = (Instantiate(segments[index].gameObject) as GameObject).GetComponent<LvlManager_Segment>();
+        LvlManager_Segment seg = Instantiate(segments[index].gameObject).GetComponent<LvlManager_Segment>();
 
         // The new piece is placed so its start pivot lands on the end pivot of the last piece.
         seg.transform.position = lastSegment.endPivot.position - seg.startPivot.localPosition;
