@@ -484,16 +484,14 @@ public class DFollowCtrlPath : MonoBehaviour
         {
             int tempNodeIndex = (int)nodeIndex;
             tempNodeIndex = Mathf.Clamp(tempNodeIndex, 0, pathObj.rotaNode.Length - 1);
-            Quaternion quat;
             if (tempNodeIndex + 1 < pathObj.rotaNode.Length)
             {
-                quat = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[tempNodeIndex + 1]), Mathf.Repeat(nodeIndex, 1));
+                currRotation = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[tempNodeIndex + 1]), Mathf.Repeat(nodeIndex, 1));
             }
             else
             {
-                quat = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[0]), Mathf.Repeat(nodeIndex, 1));
+                currRotation = Quaternion.Lerp(Quaternion.Euler(pathObj.rotaNode[tempNodeIndex]), Quaternion.Euler(pathObj.rotaNode[0]), Mathf.Repeat(nodeIndex, 1));
             }
-            currRotation = quat;
             followerObj.rotation = currRotation;
         }
     }

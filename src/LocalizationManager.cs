@@ -285,8 +285,7 @@ public class LocalizationManager
 		}
 		// Sprites load from Resources/LocalizedImages/<language>/<id>; the result is null when
 		// missing.
-		Sprite sprt = Resources.Load("LocalizedImages/" + LocalizationManager.lang + "/" + id, typeof(Sprite)) as Sprite;
-		return sprt;
+		return Resources.Load("LocalizedImages/" + LocalizationManager.lang + "/" + id, typeof(Sprite)) as Sprite;
 	}
 
 	//Get an audio entry from language.
