@@ -178,7 +178,7 @@ public class EnemyDog : MonoBehaviour
 
 	void Update () 
 	{
-		Vector3 myposition = playerRigidbody.position;
+		Vector3 playerPos = playerRigidbody.position;
 		Vector3 enemyPos = rigid.position;
 
 		// Ground pitch is only updated while running or slowing down on the ground; in the air the
@@ -199,7 +199,7 @@ public class EnemyDog : MonoBehaviour
 		
 		oldIsGrounded = isGrounded;			
 
-		dist = myposition.z - rigid.position.z;
+		dist = playerPos.z - rigid.position.z;
 		
 		relativePos =  transform.InverseTransformPoint(playerRigidbody.position);
 		
@@ -231,7 +231,7 @@ public class EnemyDog : MonoBehaviour
 		// Clamps the gap to maxDistance while running, so the dog never falls out of range.
 		if((dist >= maxDistance) && (DogState == EnemyState.running))
 		{			
-			enemyPos.z = myposition.z - maxDistance;
+			enemyPos.z = playerPos.z - maxDistance;
 			rigid.position = enemyPos;
 		}
 		

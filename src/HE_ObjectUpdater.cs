@@ -74,10 +74,10 @@ public class HE_ObjectUpdater : MonoBehaviour {
 				
 				// The new instance always ends up carrying the replaced object's ID, even when the
 				// prefab has no ObjectID, so the group can be found and replaced again.
-				ObjectID objectID = currentObject.GetComponent<ObjectID>();
-				if(!objectID)
-					objectID = currentObject.AddComponent<ObjectID>();
-				objectID.objectID = targetObjects[i].objectID;
+				ObjectID newObjectID = currentObject.GetComponent<ObjectID>();
+				if(!newObjectID)
+					newObjectID = currentObject.AddComponent<ObjectID>();
+				newObjectID.objectID = targetObjects[i].objectID;
 				
 				currentObject.name = targetObjects[i].name;
 				// The parent is set before position and rotation, which are world values, so the
