@@ -142,7 +142,7 @@ public class ApeDestructor : MonoBehaviour
         heavyDestructorDash.enabled = false;
         myAlien.tag = "Player";
         isDash = false;
-        myAlien.SetAnimation(0);
+        myAlien.SetAnimation((int)AlienAnimState.Run);
     }
 
 

@@ -87,7 +87,7 @@ public class CannonballTrail : MonoBehaviour
 
 
         myAlien.OnJump += () => {
-            animBall.SetInteger("AnimState", 20);
+            animBall.SetInteger("AnimState", (int)AlienAnimState.Jump);
             if (prcleJump)
                 prcleJump.Play();
 
@@ -118,7 +118,7 @@ public class CannonballTrail : MonoBehaviour
 
         myAlien.OnLandig += () =>
         {
-            animBall.SetInteger("AnimState", 0);
+            animBall.SetInteger("AnimState", (int)AlienAnimState.Run);
 
             if (prcleLanding)
                 prcleLanding.Play();
