@@ -69,17 +69,17 @@ public class AdsManager : MonoBehaviour {
 	public void onFreewheelMessage(string msg) {
 		Debug.Log ("FREEWHEEL MESSAGE: " + msg);
 		// Check if some error occurs.
-		if (msg == "ERROR" || msg == "REQUEST_FAILED") {
+		if (msg == FreeWheel.kError || msg == FreeWheel.kRequestFailed) {
 			if (GM.instance != null) {
 				GM.instance.uiGameplay.blackAlpha.SetActive (false);
 			}
 			return;
 		}
 		
-		if (msg.Equals("SLOT_LOADED")) {
+		if (msg.Equals(FreeWheel.kSlotLoaded)) {
 			// Slot is idle, then play it.
 			FreeWheel.ShowAds();
-		} else if(msg.Equals("SHOW_ENDED")){
+		} else if(msg.Equals(FreeWheel.kShowEnded)){
 			if (GM.instance != null) {
 				GM.instance.uiGameplay.blackAlpha.SetActive (false);
 			}
