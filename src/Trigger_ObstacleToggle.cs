@@ -48,10 +48,10 @@ public class Trigger_ObstacleToggle : MonoBehaviour
 		if(!play)
 		{
 			play = true;
-			base.CancelInvoke("Toogle");
+			CancelInvoke("Toogle");
 			// Repeats every periodTime seconds, with the first flip immediately on entry;
 			// CancelInvoke first keeps two schedules from stacking.
-			base.InvokeRepeating("Toogle", 0f, periodTime);
+			InvokeRepeating("Toogle", 0f, periodTime);
 		}
 	}
 	
@@ -61,7 +61,7 @@ public class Trigger_ObstacleToggle : MonoBehaviour
 			return;
 		if(play)
 		{
-			base.CancelInvoke("Toogle");
+			CancelInvoke("Toogle");
 			play = false;
 		}
 	}
